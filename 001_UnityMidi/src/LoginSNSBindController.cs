@@ -1,0 +1,69 @@
+using UnityEngine;
+using SmartLocalization;
+
+public class LoginSNSBindController : MonoBehaviour,LoginResponseCallBack,SNSLoginCallBack {
+
+	public ScreenManager mScreenManager;
+	private FacebookLoginHelper mFacebookHelper;
+	LanguageManager languageManger;
+
+	// Use this for initialization
+	void Start () {
+		languageManger = LanguageManager.Instance; 
+		mFacebookHelper = new FacebookLoginHelper ();
+		mFacebookHelper.CallFBInit ();
+
+	}
+
+	public void ClickBindBtn()
+	{
+		mScreenManager.ShowProgressBar ();
+		mFacebookHelper.CallFBLogin (this);
+	}
+
+	public void onSNSLoginFailed(){
+		mScreenManager.DismissProgressBar ();
+		mScreenManager.ShowToast (languageManger.GetTextValue ("serverError"));
+	}
+
+	public void onSNSLoginSuccess(SNSUserData snsUserData){
+		bindSNSAccount (snsUserData);
+	}
+
+	protected void bindSNSAccount(SNSUserData snsUserData)
+	{
+		mScreenManager.ShowProgressBar();
+		int pid = DataServicePlayer.getInstance().GetPlayer().uid;
+		NetworkInterfaceManager.getInstance().UserAccountBind (this,snsUserData.userId, snsUserData.userName, this);
+	}
+
+
+	public void responseData(int status, Player playerObj)
+	{
+		mScreenManager.DismissProgressBar ();
+		switch (status) {
+		case 200:
+			Player player = playerObj;
+			DataServicePlayer.getInstance().UpdatePlayer(player);
+			Debug.Log("------------------------------------");
+			Debug.Log(player.ToString());
+			Debug.Log("------------------------------------");
+			mScreenManager.ShowToast(languageManger.GetTextValue("bindSuccess"));
+			PlayerInfoController.sRefreshDisplay = true;
+			FacebookBtn.refreshFb = true;
+			break;
+		case 113:
+			mScreenManager.ShowToast (languageManger.GetTextValue ("accountRegisted"));
+			break;
+		case 104:
+			mScreenManager.ShowToast (languageManger.GetTextValue ("serverError"));
+			break;
+		case 500:
+		default:
+			mScreenManager.ShowToast (languageManger.GetTextValue("networkError"));
+			break;
+		}
+	}
+		
+
+}

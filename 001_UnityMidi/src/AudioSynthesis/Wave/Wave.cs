@@ -1,0 +1,3 @@
+// The wave namespace that IndependentMidiPlayer names; nothing of it is used.
+namespace AudioSynthesis.Wave {
+}

@@ -1,0 +1,4 @@
+// GetBonusHelper names this namespace and uses nothing from it.
+namespace Orion.Data
+{
+}

@@ -1,0 +1,90 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace UnityMidi.Tests
+{
+    public class TitleScreenTests : GameTest
+    {
+        LauchManager launch;
+        ImageEvent imageEvent;
+        Camera camera;
+
+        void BuildTitleScene()
+        {
+            camera = Add<Camera>("Main Camera");
+            camera.gameObject.tag = "MainCamera";
+            camera.gameObject.AddComponent<Animator>();
+            launch = Add<LauchManager>("LauchManager");
+            imageEvent = Add<ImageEvent>("ImageEvent");
+            launch.titleText = Add<Image>("Title");
+            launch.titleText.gameObject.AddComponent<Animator>();
+            launch.titleStatic = Add<Image>("TitleStatic");
+            launch.prompt = Add<Text>("Prompt");
+            launch.imageEvent = imageEvent;
+            imageEvent.lauchManager = launch;
+            imageEvent.titleImage = launch.titleText;
+            imageEvent.titleStatic = launch.titleStatic;
+            imageEvent.plane = Child("Plane");
+            imageEvent.mainCanvas = Child("MainCanvas");
+            var prefabs = Child("Prefabs");
+            prefabs.SetActive(false);
+            var particle = Child("ParticleCanvas", prefabs);
+            particle.AddComponent<Canvas>();
+            imageEvent.particleCanvas = particle;
+            particle.AddComponent<LoadingDots>();
+            Add<Text>("Dots", particle).text = "Loading";
+            root.SetActive(true);
+        }
+
+        [Fact]
+        public void FirstLaunchPicksSystemLanguageLoadsSongsAndTapsSwitchToMainMenu()
+        {
+            Language("ja_JP.UTF-8");
+            BuildTitleScene();
+            Frames(1);
+            Assert.Equal("ja-JP", PlayerPrefs.GetString("LocalizationKey", ""));
+            Assert.Equal(1, PlayerPrefs.GetInt("firstLanguage", 0));
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("clickScreen"), launch.prompt.text);
+            Assert.True(launch.prompt.text[0] > 0x3000, "a Japanese prompt");
+            var chapterOne = DataServiceSongs.getInstance().GetSongsByChapter(0);
+            Assert.Equal(3, chapterOne.Count);
+            Assert.False(DataServiceSongs.getInstance().GetSongByName("Canon in D - Pachelbel").Unlock);
+            for (int c = 1; c < 10; c++) Assert.Single(DataServiceSongs.getInstance().GetSongsByChapter(c));
+
+            imageEvent.startButtonClick();
+            Frames(1);
+            Assert.True(camera.GetComponent<Animator>() == null);
+            Assert.True(launch.titleText.GetComponent<Animator>() == null);
+            Assert.Equal(new Vector3(0, 14, 8), camera.transform.position);
+            Assert.Equal(1f, launch.titleStatic.color.a);
+            Seconds(6);
+            float low = 1, high = 0;
+            for (int i = 0; i < 120; i++)
+            {
+                Frames(1);
+                low = System.Math.Min(low, launch.prompt.color.a);
+                high = System.Math.Max(high, launch.prompt.color.a);
+            }
+            Assert.Equal(0.1f, low, 3);
+            Assert.Equal(1f, high, 3);
+
+            string loaded = null;
+            System.Action<Scene, LoadSceneMode> onLoaded = (s, m) => loaded = s.name;
+            SceneManager.sceneLoaded += onLoaded;
+            try
+            {
+                imageEvent.startButtonClick();
+                Assert.False(imageEvent.plane.activeSelf);
+                Assert.False(imageEvent.mainCanvas.activeSelf);
+                Assert.True(camera.orthographic);
+                Assert.Equal(500, camera.orthographicSize);
+                
+                Frames(2);
+                Assert.Equal("NoraMainMenu", loaded);
+            }
+            finally { SceneManager.sceneLoaded -= onLoaded; }
+        }
+    }
+}

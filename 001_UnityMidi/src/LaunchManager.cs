@@ -465,9 +465,7 @@ public class LauchManager : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
         {
             string sourcePath = System.IO.Path.Combine(Application.streamingAssetsPath, "Json/SongsList.json");
-            // Plain concatenation with no separator, so the file lands next to the data folder
-            // with the folder name as a prefix.
-            string destPath = Application.persistentDataPath + System.IO.Path.GetFileName("Json/SongsList.json");
+            string destPath = Application.persistentDataPath + "/" + System.IO.Path.GetFileName("Json/SongsList.json");
             Debug.LogError("BRANEDOR:  Add version checking before replace the target file!");
             WWW dataWWW = new WWW(sourcePath);
             // Busy-waits on the main thread until the copy finishes, so launch stalls for that

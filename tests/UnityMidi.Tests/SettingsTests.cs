@@ -8,12 +8,12 @@ namespace UnityMidi.Tests
     /// <summary>Builds the settings panel's parts as the main-menu scene joins them.</summary>
     public abstract class SettingsScene : GameTest
     {
-        /// <summary>A component whose empty Text, Image, Toggle and CanvasGroup fields get objects of their own.</summary>
-        protected T Wire<T>(string name) where T : Component
+        /// <summary>A component whose empty Text, Image, Toggle, CanvasGroup and RectTransform fields get objects of their own.</summary>
+        protected T Wire<T>(string name, GameObject parent = null) where T : Component
         {
-            var c = Add<T>(name);
+            var c = Add<T>(name, parent);
             foreach (var f in typeof(T).GetFields())
-                if (f.GetValue(c) == null && (typeof(Graphic).IsAssignableFrom(f.FieldType)
+                if (f.GetValue(c) == null && (typeof(Graphic).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(RectTransform)
                     || typeof(Selectable).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(CanvasGroup)))
                     f.SetValue(c, Child(f.Name, c.gameObject).AddComponent(f.FieldType));
             return c;

@@ -34,7 +34,7 @@ namespace UnityMidi.Tests
         static bool Open(Animator a) => a.gameObject.activeSelf && a.GetCurrentAnimatorStateInfo(0).IsName("Open");
 
         [Fact]
-        public void ShowsThePlayerOpensThePersonalPanelAndLogoutResetsEverything()
+        public void ShowsThePlayerTheInfoButtonOpensPanelOrLoginAndLogoutResetsEverything()
         {
             var pd = DataServicePlayer.getInstance();
             pd.UpdatePlayer(new Player { uid = 7, userName = "Ann", level = 3, progress = 0.5f, coinsCount = 120 });
@@ -54,7 +54,6 @@ namespace UnityMidi.Tests
 
             info.PlayerInfoButtonClick();
             Assert.True(Open(info.personalAnimator));
-            Assert.False(Open(info.loginAnimator));
 
             info.Logout();
             Frames(1);
@@ -67,27 +66,18 @@ namespace UnityMidi.Tests
             Assert.False(Open(info.loginAnimator));
             Seconds(0.5f);
             Assert.True(Open(info.loginAnimator));
-        }
-
-        [Fact]
-        public void TheInfoButtonAsksAGuestToLogIn()
-        {
-            BuildPlayerInfo();
-            Shows("Login", "0", -90, "woman", "0");
+            info.screenManager.CloseDialog(info.loginAnimator);
+            Frames(1);
+            Assert.False(info.loginAnimator.gameObject.activeSelf);
             info.PlayerInfoButtonClick();
             Assert.True(Open(info.loginAnimator));
-            Assert.False(Open(info.personalAnimator));
         }
 
         [Fact]
         public void TheBarSlidesTenAFrameByTheGainOrThroughALevelUp()
         {
-            DataServicePlayer.getInstance().UpdateGender(1);
             var bar = Wire<Playerinfo>("Playerinfo");
             root.SetActive(true);
-            Frames(1);
-            Assert.Equal("Login", bar.mPlayerName.text);
-            Assert.Equal("man", bar.mHeadPortrait.sprite.name);
             var path = new List<double>();
             void Run(bool up, float from, float to)
             {

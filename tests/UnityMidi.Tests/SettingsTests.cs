@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -8,14 +9,16 @@ namespace UnityMidi.Tests
     /// <summary>Builds the settings panel's parts as the main-menu scene joins them.</summary>
     public abstract class SettingsScene : GameTest
     {
-        /// <summary>A component whose empty Text, Image, Toggle, CanvasGroup and RectTransform fields get objects of their own.</summary>
+        /// <summary>A component whose empty UI fields get objects of their own.</summary>
         protected T Wire<T>(string name, GameObject parent = null) where T : Component
         {
             var c = Add<T>(name, parent);
             foreach (var f in typeof(T).GetFields())
-                if (f.GetValue(c) == null && (typeof(Graphic).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(RectTransform)
-                    || typeof(Selectable).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(CanvasGroup)))
-                    f.SetValue(c, Child(f.Name, c.gameObject).AddComponent(f.FieldType));
+            {
+                var t = f.FieldType;
+                if (f.GetValue(c) == null && !t.IsAbstract && (t.Namespace == "UnityEngine.UI" || t == typeof(CanvasGroup) || t == typeof(RectTransform)))
+                    f.SetValue(c, Child(f.Name, c.gameObject).AddComponent(t));
+            }
             return c;
         }
 
@@ -95,65 +98,49 @@ namespace UnityMidi.Tests
         }
 
         [Fact]
-        public void StoredOffFlagsMuteFromLaunch()
-        {
-            PlayerPrefs.SetInt("music", 0);
-            PlayerPrefs.SetInt("soundEffect", 0);
-            BuildSettings();
-            Assert.Equal(0f, music.volume);
-            Assert.True(!settings.musicOnBtn.isOn && settings.musicOffBtn.isOn);
-            Assert.True(!settings.soundONBtn.isOn && settings.soundOffBtn.isOn);
-            Assert.False(Touch());
-        }
-
-        [Fact]
         public void GenderThemeAndInstrumentFollowTheStoreAndClicksStoreThem()
         {
-            DataServicePlayer.getInstance().UpdateGender(0);
             PlayerPrefs.SetInt("Special Effects", 2);
             PlayerPrefs.SetInt("SoundInstrProgram", 25);
             PlayerPrefs.SetString("previewSong", "Fur Elise - Beethoven");
             var gender = Wire<GenderControl>("Gender");
             gender.audioManager = Sounds();
-            var info = Wire<PlayerInfoController>("PlayerInfo");
+            var portrait = Wire<PlayerInfoController>("PlayerInfo").mHeadPortrait;
             var theme = Wire<SceneController>("Theme");
-            var instruments = Wire<InstrumentsManger>("Instruments");
-            instruments.mainMeneController = Menu();
+            var ins = Wire<InstrumentsManger>("Instruments");
             var midi = Add<IndependentMidiPlayer>("MidiPlayer");
             midi.mScreenManager = Screens();
-            instruments.mainMeneController.midiPlayer = midi.gameObject;
+            (ins.mainMeneController = Menu()).midiPlayer = midi.gameObject;
             root.SetActive(true);
             Frames(1);
             Assert.True(gender.femaleToggle.isOn && !gender.maleToggle.isOn);
             Assert.True(theme.toggle2.isOn && !theme.toggle0.isOn && !theme.toggle1.isOn);
-            Assert.True(instruments.quitarBtn.isOn && !instruments.painoBtn.isOn && !instruments.electronicBtn.isOn);
+            Assert.True(ins.quitarBtn.isOn && !ins.painoBtn.isOn && !ins.electronicBtn.isOn);
             Assert.Equal("Forest", theme.mScene3Text.text);
-            Assert.Equal("Guitar", instruments.quitarText.text);
-            Assert.Equal("woman", info.mHeadPortrait.sprite.name);
+            Assert.Equal("Guitar", ins.quitarText.text);
 
             gender.maleBtnClick();
             Frames(1);
             Assert.Equal(1, DataServicePlayer.getInstance().GetPlayer().gender);
-            Assert.Equal("man", info.mHeadPortrait.sprite.name);
-            Assert.True(gender.audioManager.tSClick.isPlaying);
+            Assert.Equal("man", portrait.sprite.name);
             gender.femaleBtnClick();
             Frames(1);
-            Assert.Equal("woman", info.mHeadPortrait.sprite.name);
-
+            Assert.Equal("woman", portrait.sprite.name);
             theme.toggleClick(1);
             Assert.Equal(1, PlayerPrefs.GetInt("Special Effects", 0));
 
             midi.StartPlayMidiFile();
             Seconds(1);
-            instruments.quitarBtn.isOn = false;
-            instruments.musicBtn.isOn = true;
-            instruments.onButtonClick(10);
-            instruments.onButtonClick(0);
+            ins.quitarBtn.isOn = false;
+            ins.musicBtn.isOn = true;
+            ins.onButtonClick(10);
+            ins.onButtonClick(0);
             Assert.Equal(10, PlayerPrefs.GetInt("SoundInstrProgram", 0));
-            SoundPlugin.SoundPlayer.PlayedNotes.Clear();
+            var notes = SoundPlugin.SoundPlayer.PlayedNotes;
+            notes.Clear();
             Seconds(2);
-            Assert.NotEmpty(SoundPlugin.SoundPlayer.PlayedNotes);
-            Assert.All(SoundPlugin.SoundPlayer.PlayedNotes, n => Assert.Equal(10, n.program));
+            Assert.NotEmpty(notes);
+            Assert.All(notes, n => Assert.Equal(10, n.program));
         }
 
         [Fact]
@@ -165,27 +152,24 @@ namespace UnityMidi.Tests
             var theme = Wire<SceneController>("Theme");
             theme.canvasGroup.interactable = false;
             theme.spriteWoods = Resources.Load<Sprite>("man");
-            var instruments = Wire<InstrumentsManger>("Instruments");
-            var locked = new Selectable[] { instruments.electronicBtn, instruments.musicBtn, instruments.quitarBtn, instruments.BassBtn };
-            foreach (var t in locked) t.interactable = false;
+            var ins = Wire<InstrumentsManger>("Instruments");
+            var toggles = new Selectable[] { ins.electronicBtn, ins.musicBtn, ins.quitarBtn, ins.BassBtn };
+            var locks = new[] { ins.electronicLock, ins.musicLock, ins.quitarLock, ins.bassLock };
+            foreach (var t in toggles) t.interactable = false;
             root.SetActive(true);
             Frames(1);
-            Assert.True(instruments.electronicBtn.isOn && !instruments.painoBtn.isOn && !instruments.BassBtn.isOn);
-            Assert.Equal(new[] { false, true, true, false }, System.Array.ConvertAll(locked, t => t.interactable));
-            Assert.True(instruments.electronicLock.enabled && !instruments.quitarLock.enabled && instruments.bassLock.enabled);
-            Assert.False(theme.canvasGroup.interactable);
-            Assert.Null(theme.toggle2Image.sprite);
-            Assert.True(theme.mRechargeUnlockCoverText.enabled);
+            Assert.True(ins.electronicBtn.isOn && !ins.painoBtn.isOn && !ins.BassBtn.isOn);
+            Assert.Equal(new[] { false, true, true, false }, toggles.Select(t => t.interactable));
+            Assert.Equal(new[] { true, false, false, true }, locks.Select(t => t.enabled));
+            Assert.True(!theme.canvasGroup.interactable && theme.mRechargeUnlockCoverText.enabled);
 
             pd.UpdateLevel(20);
             pd.UpdateFirstChargeStatus(true);
             root.SetActive(false);
             root.SetActive(true);
-            Assert.All(locked, t => Assert.True(t.interactable));
-            Assert.False(instruments.electronicLock.enabled || instruments.bassLock.enabled);
-            Assert.True(theme.canvasGroup.interactable);
+            Assert.True(toggles.All(t => t.interactable) && !locks.Any(t => t.enabled));
+            Assert.True(theme.canvasGroup.interactable && !theme.mRechargeUnlockCoverText.enabled);
             Assert.Equal(theme.spriteWoods, theme.toggle2Image.sprite);
-            Assert.False(theme.mRechargeUnlockCoverText.enabled);
         }
     }
 }

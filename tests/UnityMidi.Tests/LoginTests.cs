@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Reflection;
+using SQLite;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace UnityMidi.Tests
+{
+    /// <summary>The screen manager with its toast, and components whose UI fields get objects of their own.</summary>
+    public abstract class AccountTest : GameTest
+    {
+        protected ScreenManager screen;
+        protected GameObject prefabs;
+
+        protected void BuildScreen()
+        {
+            Add<EventSystem>("EventSystem");
+            screen = Wire(Add<ScreenManager>("ScreenManager"));
+            prefabs = Child("Prefabs");
+            prefabs.SetActive(false);
+            screen.mProgressBarPrefb = Child("ProgressBar", prefabs);
+        }
+
+        // Each empty engine-typed field gets a child object (a button with its label); a ScreenManager field the screen.
+        protected T Wire<T>(T c) where T : Component
+        {
+            foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (f.GetValue(c) != null) continue;
+                if (f.FieldType == typeof(ScreenManager)) f.SetValue(c, screen);
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace?.StartsWith("UnityEngine") == true)
+                {
+                    GameObject go = Child(f.Name, c.gameObject);
+                    if (f.FieldType == typeof(Button)) Add<Text>("Label", go);
+                    f.SetValue(c, go.GetComponent(f.FieldType) ?? go.AddComponent(f.FieldType));
+                }
+            }
+            return c;
+        }
+
+        protected LoginDialogController BuildDialog()
+        {
+            BuildScreen();
+            var dialog = Add<LoginDialogController>("LoginDialog");
+            dialog.mLoginDialogAnima = dialog.mLoginDialog = dialog.gameObject.AddComponent<Animator>();
+            return Wire(dialog);
+        }
+
+        protected string Toast => screen.mToastMessage.text;
+
+        protected static string Text(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+
+        // Clicks, then runs frames until the toast of key shows.
+        protected void Expect(string key, Action click)
+        {
+            screen.mToastMessage.text = "";
+            click();
+            Assert.False(string.IsNullOrEmpty(Text(key)));
+            Until(() => Toast == Text(key));
+        }
+
+        // The player row as the database holds it.
+        protected static Player Stored()
+        {
+            using var db = new SQLiteConnection(Application.temporaryCachePath + "/PlayerTable.db");
+            return db.Table<Player>().First();
+        }
+
+        // A request of the test's own to the server stand-in: GET without form fields, else POST.
+        protected static string Server(string path, params string[] form)
+        {
+            using var client = new HttpClient();
+            string url = "http://127.0.0.1:3001/" + path;
+            if (form.Length == 0) return client.GetStringAsync(url).Result;
+            var fields = new Dictionary<string, string>();
+            for (int i = 0; i < form.Length; i += 2) fields[form[i]] = form[i + 1];
+            return client.PostAsync(url, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
+        }
+    }
+
+    public class LoginTests : AccountTest
+    {
+        const string Canon = "Canon in D - Pachelbel";
+
+        [Fact]
+        public void RegisterStoresPlayerAndLoginUnlocksTheServersSongs()
+        {
+            StartServer();
+            var dialog = BuildDialog();
+            var info = Wire(Add<PlayerInfoController>("PlayerInfo"));
+            root.SetActive(true);
+            new LauchManager().initSongDB();
+            screen.OpenDialog(dialog.mLoginDialogAnima);
+            dialog.RegsterNameInput.text = "alice";
+            dialog.RegisterPasswordInput.text = "secret1";
+            Expect("loginSuccess", dialog.OnRegisterBtnClick);
+            Player p = Stored();
+            Assert.Equal((1, "alice", "username", 0, GameServer.NEW_ACCOUNT_GOLD), (p.uid, p.userName, p.loginType, p.gender, p.coinsCount));
+            Assert.NotEmpty(p.token);
+            Frames(2);
+            Assert.False(dialog.gameObject.activeSelf);
+            Assert.Equal("alice", info.mPlayerName.text);
+            Assert.Equal("1000", info.mPlayerGolden.text);
+
+            Server("song/unlockSong", "token", p.token, "song_name", Canon);
+            screen.OpenDialog(dialog.mLoginDialogAnima);
+            dialog.LoginNameInput.text = "alice";
+            dialog.LoginPasswordInput.text = "secret1";
+            Expect("loginSuccess", dialog.OnLoginBtnClick);
+            Until(() => DataServiceSongs.getInstance().GetSongByName(Canon).Unlock);
+            Assert.True(SongListPicker.refreshAll);
+            Assert.Equal(GameServer.NEW_ACCOUNT_GOLD - GameServer.SONG_PRICE, Stored().coinsCount);
+            Assert.NotEqual(p.token, Stored().token);
+            Assert.False(dialog.mLoginDialogAnima.GetBool("Open"));
+        }
+
+        [Fact]
+        public void RefusalsServerErrorsAndNoServerAreToasted()
+        {
+            var d = BuildDialog();
+            root.SetActive(true);
+            screen.OpenDialog(d.mLoginDialogAnima);
+            Action register(string name, string password) => () => { d.RegsterNameInput.text = name; d.RegisterPasswordInput.text = password; d.OnRegisterBtnClick(); };
+            Action login(string name, string password) => () => { d.LoginNameInput.text = name; d.LoginPasswordInput.text = password; d.OnLoginBtnClick(); };
+            Expect("usernameShort", register("ab", "secret1"));
+            Expect("usernameLong", register(new string('a', 31), "secret1"));
+            Expect("passwordShort", register("abc", "12345"));
+            Expect("passwordLong", register("abc", new string('1', 31)));
+            Expect("usernameShort", login("ab", "secret1"));
+            Expect("passwordShort", login("abc", "12345"));
+            Expect("networkError", login("abc", "123456"));
+
+            StartServer();
+            Server("regist?type=username&username=bob&password=secret1&sex=1");
+            Expect("userNameExist", register("bob", "secret1"));
+            Expect("userNotExist", login("nobody", "secret1"));
+            Expect("passwordError", login("bob", "wrong12"));
+            Assert.Equal(0, Stored().uid);
+            Assert.True(d.mLoginDialogAnima.GetBool("Open"));
+        }
+
+        [Fact]
+        public void GuestLoginStoresTheServersGuest()
+        {
+            StartServer();
+            var d = BuildDialog();
+            root.SetActive(true);
+            screen.OpenDialog(d.mLoginDialogAnima);
+            Expect("loginSuccess", d.OnGuestBtnClick);
+            Player p = Stored();
+            Assert.Equal((1, "guest1", "imei"), (p.uid, p.userName, p.loginType));
+            Assert.NotEmpty(p.token);
+            Assert.NotEmpty(p.imei);
+        }
+
+        [Fact]
+        public void SkipToggleIsStoredAndShownOnStart()
+        {
+            var d = BuildDialog();
+            root.SetActive(true);
+            Frames(1);
+            Assert.False(d.mSkipToggle.isOn);
+            d.mSkipToggle.isOn = true;
+            d.OnSkipStatusChange(true);
+            Assert.Equal(1, PlayerPrefs.GetInt("LoginSkiped", 0));
+            d.mSkipToggle.isOn = false;
+            var again = UnityEngine.Object.Instantiate(d);
+            Frames(1);
+            Assert.True(again.mSkipToggle.isOn);
+            again.mSkipToggle.isOn = false;
+            again.OnSkipStatusChange(false);
+            Assert.Equal(0, PlayerPrefs.GetInt("LoginSkiped", 1));
+        }
+    }
+}

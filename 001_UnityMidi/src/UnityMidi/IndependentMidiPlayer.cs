@@ -31,6 +31,7 @@ namespace UnityMidi {
 		private float[] currentBuffer;
 
 		private bool pauseNow = false;
+		private float feedRemainderMs;
         private Queue<MidiMessage> mBallEventsQueue = new Queue<MidiMessage>();
 
 		public MidiFileSequencer Sequencer {
@@ -90,9 +91,11 @@ namespace UnityMidi {
 			}
 
 			if (sequencer.IsPlaying) {
-				// Converts the frame time to milliseconds, truncated; a 0.0167 s frame feeds 16 ms
-				// of events.
-				sequencer.FillMidiEventQueue ((int)(Time.deltaTime * 1000), 7);
+				// Whole milliseconds are fed and the fraction is carried to the next frame, so
+				// the song keeps its tempo.
+				float ms = Time.deltaTime * 1000 + feedRemainderMs;
+				feedRemainderMs = ms - (int)ms;
+				sequencer.FillMidiEventQueue ((int)ms, 7);
 			}
 		}
 

@@ -37,6 +37,9 @@ namespace SoundPlugin
         public static readonly List<int> SoundingKeys = new List<int>();
         public static readonly List<PlayedNote> PlayedNotes = new List<PlayedNote>();
 
+        // For tests: while set, loads start but do not finish (a slow device).
+        public static bool HoldLoads;
+
         public bool _isSoundLoaded;
         public bool _needReload;
 
@@ -60,6 +63,10 @@ namespace SoundPlugin
             if (!SoundEnginePlugin.IsOpen)
             {
                 Debug.LogError("SoundPlayer: the sound engine is not open");
+                return;
+            }
+            if (HoldLoads)
+            {
                 return;
             }
             _isSoundLoaded = true;

@@ -62,17 +62,15 @@ namespace UnityMidi.Tests
         public void AnotherInstrumentReloadsThePlayerAndALoadCutShortIsRedone()
         {
             Build();
-            var canvas = Add<AudioSource>("Canvas").gameObject;
             var main = Add<MainMenuController>("MainMenu");
-            main.Canvas = canvas;
+            main.Canvas = Add<AudioSource>("Canvas").gameObject;
             main.midiPlayer = midi.gameObject;
-            var instruments = Add<InstrumentsManger>("Instruments");
-            instruments.mainMeneController = main;
-            instruments.painoBtn = Add<Toggle>("Piano");
-            instruments.electronicBtn = Add<Toggle>("Electronic");
-            instruments.musicBtn = instruments.quitarBtn = instruments.BassBtn = Add<Toggle>("Others");
-            instruments.painoText = instruments.electronicText = instruments.musicText = instruments.quitarText =
-                instruments.bassText = instruments.electronicUnlockCondition = Add<Text>("Labels");
+            var im = Add<InstrumentsManger>("Instruments");
+            im.mainMeneController = main;
+            im.painoBtn = Add<Toggle>("Piano");
+            im.electronicBtn = Add<Toggle>("Electronic");
+            im.musicBtn = im.quitarBtn = im.BassBtn = Add<Toggle>("Others");
+            im.painoText = im.electronicText = im.musicText = im.quitarText = im.bassText = im.electronicUnlockCondition = Add<Text>("Labels");
             PlayerPrefs.SetString("previewSong", "Ode to Joy - Beethoven");
             root.SetActive(true);
             Frames(1);
@@ -81,10 +79,10 @@ namespace UnityMidi.Tests
             Assert.Equal(0, SoundPlayer.PlayedNotes.Single().program);
 
             SoundPlayer.HoldLoads = true;
-            instruments.painoBtn.isOn = false;
-            instruments.onButtonClick(0);
-            instruments.electronicBtn.isOn = true;
-            instruments.onButtonClick(4);
+            im.painoBtn.isOn = false;
+            im.onButtonClick(0);
+            im.electronicBtn.isOn = true;
+            im.onButtonClick(4);
             Assert.Equal(4, PlayerPrefs.GetInt("SoundInstrProgram", 0));
             Seconds(1);
             Assert.Equal(1, bars.childCount);
@@ -93,7 +91,7 @@ namespace UnityMidi.Tests
             midi.gameObject.SetActive(false);
             SoundPlayer.HoldLoads = false;
             midi.gameObject.SetActive(true);
-            instruments.onButtonClick(4);
+            im.onButtonClick(4);
             Frames(1);
             Assert.Equal(0, bars.childCount);
             Assert.Equal((64, 4), (SoundPlayer.PlayedNotes[1].key, SoundPlayer.PlayedNotes[1].program));

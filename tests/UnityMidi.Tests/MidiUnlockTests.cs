@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+namespace UnityMidi.Tests
+{
+    public class MidiUnlockTests : MidiScreenTest
+    {
+        static string Server(string path) => new HttpClient().GetStringAsync("http://127.0.0.1:3001/" + path).Result;
+
+        // A guest account on the server (1000 gold), stored as the local player.
+        static int Guest(int level)
+        {
+            int uid = JsonDocument.Parse(Server("regist?type=imei")).RootElement.GetProperty("uid").GetInt32();
+            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = uid, level = level, coinsCount = 1000 });
+            return uid;
+        }
+
+        static Player Stored()
+        {
+            using var db = new SQLite.SQLiteConnection(Path.Combine(Application.temporaryCachePath, "PlayerTable.db"));
+            return db.Table<Player>().First();
+        }
+
+        [Fact]
+        public void BelowLevel30TheScreenOffersTheUnlockAndGoldUnlocksMidi()
+        {
+            StartServer();
+            Guest(29);
+            var login = Add<LoginController>("Login");
+            BuildMidiScreen();
+            var dialog = midi.Midi.GetComponentInChildren<UnlockMidi>();
+            Assert.True(dialog != null);
+            Assert.Same(screens, dialog.mScreenManager);
+
+            login.TestUnlockMidiByGold();
+            Until(() => Stored().midiUnlock);
+            Assert.Equal(1000 - GameServer.MIDI_UNLOCK_PRICE, Stored().coinsCount);
+        }
+
+        [Fact]
+        public void NoOfferAtLevel30OrWhenUnlockedAndTooLittleGoldIsRefused()
+        {
+            StartServer();
+            int uid = Guest(30);
+            Server("gold/donotcallthisConsumeGold?gold_num=300&uid=" + uid);
+            var login = Add<LoginController>("Login");
+            BuildMidiScreen();
+            Assert.True(midi.Midi.GetComponentInChildren<UnlockMidi>() == null);
+
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                login.TestUnlockMidiByGold();
+                Until(() => log.ToString().Contains("buy midi_func status: 140 result: False"));
+            }
+            finally { Console.SetOut(console); }
+            Assert.False(Stored().midiUnlock);
+            Assert.Equal(1000, Stored().coinsCount);
+
+            DataServicePlayer.getInstance().UpdateLevel(3);
+            DataServicePlayer.getInstance().UpdateUnlockMIDI(true);
+            UnityEngine.Object.Instantiate(midi.gameObject);
+            Frames(1);
+            Assert.True(midi.Midi.GetComponentInChildren<UnlockMidi>() == null);
+        }
+    }
+}

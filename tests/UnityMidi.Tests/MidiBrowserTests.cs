@@ -8,7 +8,7 @@ using Xunit;
 
 namespace UnityMidi.Tests
 {
-    /// <summary>The main menu's MIDI screen, as the scene joins it, on a temporary SD card.</summary>
+    // The main menu's MIDI screen on a temporary SD card.
     public abstract class MidiScreenTest : GameTest, IDisposable
     {
         readonly string storage = Environment.GetEnvironmentVariable("EXTERNAL_STORAGE");
@@ -35,20 +35,14 @@ namespace UnityMidi.Tests
             menu.mStartDialog = Add<Animator>("StartDialog");
             var prefabs = Child("Prefabs");
             prefabs.SetActive(false);
-            var midiButton = Add<MidiButton>("MidiButton", prefabs);
-            midiButton.componentButton = midiButton.gameObject.AddComponent<Button>();
-            midiButton.nameText = Add<Text>("Text", midiButton.gameObject);
-            var fileButton = Add<FileButton>("FileButton", prefabs);
-            fileButton.componentButton = fileButton.gameObject.AddComponent<Button>();
-            fileButton.nameText = Add<Text>("Text", fileButton.gameObject);
-            var dialog = Add<UnlockMidi>("UnlockDialog", prefabs);
             midi = Add<MIdiManager>("MIdiManager");
-            midi.midiButton = midiButton.gameObject;
-            midi.fileButton = fileButton.gameObject;
-            midi.dialog = dialog.gameObject;
+            var mb = Add<MidiButton>("MidiButton", prefabs);
+            (midi.midiButton, mb.componentButton, mb.nameText) = (mb.gameObject, mb.gameObject.AddComponent<Button>(), Add<Text>("Text", mb.gameObject));
+            var fb = Add<FileButton>("FileButton", prefabs);
+            (midi.fileButton, fb.componentButton, fb.nameText) = (fb.gameObject, fb.gameObject.AddComponent<Button>(), Add<Text>("Text", fb.gameObject));
+            midi.dialog = Add<UnlockMidi>("UnlockDialog", prefabs).gameObject;
             midi.mContentPanel = Child("Content").transform;
             midi.printText = Add<Text>("Path");
-            midi.upperImage = Add<Image>("Upper");
             midi.mMainMenuController = menu;
             midi.mScreenManager = screens;
             midi.Midi = Child("Midi");
@@ -66,48 +60,40 @@ namespace UnityMidi.Tests
 
     public class MidiBrowserTests : MidiScreenTest
     {
-        string[] Listing() => Enumerable.Range(0, midi.mContentPanel.childCount)
-            .Select(i => midi.mContentPanel.GetChild(i).GetComponentInChildren<Text>().text).OrderBy(s => s).ToArray();
-
-        T Button<T>(string name) where T : Component => Enumerable.Range(0, midi.mContentPanel.childCount)
-            .Select(i => midi.mContentPanel.GetChild(i).GetComponent<T>())
-            .First(b => b != null && b.GetComponentInChildren<Text>().text == name);
+        Text[] Shown() => midi.mContentPanel.gameObject.GetComponentsInChildren<Text>(false);
+        string Listing() => string.Join(",", Shown().Select(t => t.text).OrderBy(s => s));
+        void Click(string name) => Shown().First(t => t.text == name).transform.parent.GetComponent<Button>().onClick.Invoke();
 
         [Fact]
         public void ListsFoldersAndMidiFilesWalksFoldersAndPicksASong()
         {
-            File.WriteAllText(Path.Combine(sd, "Top.mid"), "");
-            File.WriteAllText(Path.Combine(sd, "notes.txt"), "");
-            Directory.CreateDirectory(Path.Combine(sd, "Pop"));
             string classics = Path.Combine(sd, "Classics");
             Directory.CreateDirectory(Path.Combine(classics, "Deep"));
-            File.WriteAllText(Path.Combine(classics, "Canon.mid"), "");
+            Directory.CreateDirectory(Path.Combine(sd, "Pop"));
+            foreach (string f in new[] { "Top.mid", "notes.txt", "Classics/Canon.mid" }) File.WriteAllText(Path.Combine(sd, f), "");
             BuildMidiScreen();
-
-            Assert.Equal(new[] { "Classics", "Pop", "Top.mid" }, Listing());
+            Assert.Equal("Classics,Pop,Top.mid", Listing());
             Assert.Equal(sd, midi.printText.text);
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("midiReminderAndroid"), screens.mToastMessage.text);
 
-            Button<FileButton>("Classics").componentButton.onClick.Invoke();
+            Click("Classics");
             Frames(1);
-            Assert.Equal(new[] { "Canon.mid", "Deep" }, Listing());
+            Assert.Equal("Canon.mid,Deep", Listing());
             Assert.Equal(classics, midi.printText.text);
-
-            Button<MidiButton>("Canon.mid").componentButton.onClick.Invoke();
+            Click("Canon.mid");
             Assert.Equal("Canon", PlayerPrefs.GetString("targetSong", ""));
             Assert.Equal(1, PlayerPrefs.GetInt("readFromMidi", 0));
             Assert.Equal(Path.Combine(classics, "Canon.mid"), PlayerPrefs.GetString("androidPath", ""));
             Assert.Equal(classics, PlayerPrefs.GetString("androidSubPath", ""));
             Assert.True(menu.mStartDialog.GetCurrentAnimatorStateInfo(0).IsName("Open"));
 
-            midi.upperButtonClick();
-            Frames(1);
-            Assert.Equal(new[] { "Classics", "Pop", "Top.mid" }, Listing());
-            midi.upperButtonClick();
-            Frames(1);
-            Assert.Equal(new[] { "Classics", "Pop", "Top.mid" }, Listing());
-
-            Button<MidiButton>("Top.mid").componentButton.onClick.Invoke();
+            for (int i = 0; i < 2; i++)
+            {
+                midi.upperButtonClick();
+                Frames(1);
+                Assert.Equal("Classics,Pop,Top.mid", Listing());
+            }
+            Click("Top.mid");
             Assert.Equal("Top", PlayerPrefs.GetString("targetSong", ""));
             Assert.Equal("", PlayerPrefs.GetString("androidPath", "x"));
             Assert.Equal(sd, PlayerPrefs.GetString("androidSubPath", ""));

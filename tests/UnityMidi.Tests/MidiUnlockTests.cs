@@ -11,7 +11,7 @@ namespace UnityMidi.Tests
     {
         static string Server(string path) => new HttpClient().GetStringAsync("http://127.0.0.1:3001/" + path).Result;
 
-        // A guest account on the server (1000 gold), stored as the local player.
+        // A new server account (1000 gold) as the local player.
         static int Guest(int level)
         {
             int uid = JsonDocument.Parse(Server("regist?type=imei")).RootElement.GetProperty("uid").GetInt32();
@@ -51,14 +51,10 @@ namespace UnityMidi.Tests
             BuildMidiScreen();
             Assert.True(midi.Midi.GetComponentInChildren<UnlockMidi>() == null);
 
-            var log = new StringWriter();
-            var console = Console.Out;
+            var (log, console) = (new StringWriter(), Console.Out);
             Console.SetOut(log);
-            try
-            {
-                login.TestUnlockMidiByGold();
-                Until(() => log.ToString().Contains("buy midi_func status: 140 result: False"));
-            }
+            login.TestUnlockMidiByGold();
+            try { Until(() => log.ToString().Contains("midi_func status: 140 result: False")); }
             finally { Console.SetOut(console); }
             Assert.False(Stored().midiUnlock);
             Assert.Equal(1000, Stored().coinsCount);

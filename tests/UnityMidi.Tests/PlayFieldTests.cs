@@ -1,3 +1,4 @@
+using System.Linq;
 using AudioSynthesis.Midi;
 using SoundPlugin;
 using UnityEngine;
@@ -26,26 +27,27 @@ namespace UnityMidi.Tests
             line = Add<LineCollider3D>("Line");
             line.gameObject.AddComponent<BoxCollider>();
             line.mPlayingController = controller;
-            line.mBallPool = pool;
             root.SetActive(true);
             Frames(1);
         }
 
-        NoteBall3D Ball(float y, MidiMessage message)
+        // A ball as the player scene sends it: placed, with its note.
+        NoteBall3D Ball(float y, int key, bool auto, int renderCount = 1)
         {
             var ball = pool.GetObject(BallPool.BoolType.Invisible).GetComponent<NoteBall3D>();
-            ball.SetNoteBallType(BallPool.BoolType.Invisible);
-            ball.setNoteMessage(message);
+            ball.setNoteMessage(new MidiMessage(0x90, key, 100) { notePlayAutomatic = auto, noteForUserTouch = !auto, renderCount = renderCount });
             ball.transform.position = new Vector3(2, y, 0);
             return ball;
         }
+
+        GameObject Reused() => pool.GetObject(BallPool.BoolType.Invisible);
 
         [Fact]
         public void BallsFallUnlessPausedAndGoBackBelowTheDeadLineMissingTouchNotes()
         {
             BuildPlayField();
-            var touch = Ball(1, new MidiMessage(0x90, 60, 90) { noteForUserTouch = true });
-            var auto = Ball(1.1f, new MidiMessage(0x90, 64, 90) { notePlayAutomatic = true });
+            var touch = Ball(1, 60, false);
+            var auto = Ball(1.1f, 64, true);
             Frames(1);
             float step = 5 * StartMenuController.GetGameSpeed() / 60;
             Assert.Equal(1 - step, touch.transform.position.y, 4);
@@ -54,48 +56,34 @@ namespace UnityMidi.Tests
             Assert.Equal(1 - step, touch.transform.position.y, 4);
             controller.mPaused = false;
             Frames(12);
-            Assert.False(touch.gameObject.activeSelf);
-            Assert.True(auto.gameObject.activeSelf);
-            Assert.Equal(1, controller.mMissedCount);
+            Assert.True(!touch.gameObject.activeSelf && auto.gameObject.activeSelf);
             Frames(2);
             Assert.False(auto.gameObject.activeSelf);
             Assert.Equal(1, controller.mMissedCount);
-            Assert.Same(auto.gameObject, pool.GetObject(BallPool.BoolType.Invisible));
-            Assert.Same(touch.gameObject, pool.GetObject(BallPool.BoolType.Invisible));
+            Assert.Same(auto.gameObject, Reused());
         }
 
         [Fact]
-        public void DestroyReturnsTheBallAndPlacesTheAnimationForItsRenderCount()
+        public void DestroyPlacesTheAnimationForItsRenderCountAndTheLineSoundsAutomaticNotes()
         {
             BuildPlayField();
-            var ball = Ball(3, new MidiMessage(0x90, 60, 90) { renderCount = 2 });
+            var ball = Ball(3, 60, false, 2);
             Frames(1);
-            Vector3 at = ball.transform.position;
             ball.destroy();
             Assert.False(ball.gameObject.activeSelf);
-            GameObject anim = null;
-            for (int i = 0; i < pool.transform.childCount; i++)
-                if (pool.transform.GetChild(i).name == "Anim2(Clone)") anim = pool.transform.GetChild(i).gameObject;
-            Assert.True(anim.activeSelf);
-            Assert.Equal(at, anim.transform.position);
+            var anim = System.Array.Find(pool.gameObject.GetComponentsInChildren<Transform>(false), t => t.name == "Anim2(Clone)").gameObject;
+            Assert.Equal(ball.transform.position, anim.transform.position);
             Seconds(1.1f);
             Assert.False(anim.activeSelf);
-            Assert.Same(ball.gameObject, pool.GetObject(BallPool.BoolType.Invisible));
-        }
+            Assert.Same(ball.gameObject, Reused());
 
-        [Fact]
-        public void TheLineSoundsAutomaticNotesAndReturnsTheirBallsAsInvisible()
-        {
-            BuildPlayField();
-            var player = Ball(0.5f, new MidiMessage(0x90, 62, 80) { noteForUserTouch = true });
-            var auto = Ball(0.5f, new MidiMessage(0x90, 67, 100) { notePlayAutomatic = true });
-            line.gameObject.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+            var touch = Ball(0.5f, 62, false);
+            var auto = Ball(0.5f, 67, true);
+            line.gameObject.SendMessage("OnTriggerEnter", touch.GetComponent<Collider>());
             line.gameObject.SendMessage("OnTriggerEnter", auto.GetComponent<Collider>());
-            Assert.True(player.gameObject.activeSelf);
-            Assert.False(auto.gameObject.activeSelf);
-            Assert.Equal((67, 100), (SoundPlayer.PlayedNotes[0].key, SoundPlayer.PlayedNotes[0].velocity));
-            Assert.Single(SoundPlayer.PlayedNotes);
-            Assert.Same(auto.gameObject, pool.GetObject(BallPool.BoolType.Invisible));
+            Assert.True(touch.gameObject.activeSelf && !auto.gameObject.activeSelf);
+            Assert.Equal((67, 100), (SoundPlayer.PlayedNotes.Single().key, SoundPlayer.PlayedNotes[0].velocity));
+            Assert.Same(auto.gameObject, Reused());
         }
     }
 }

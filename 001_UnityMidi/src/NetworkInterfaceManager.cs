@@ -1244,7 +1244,7 @@ public class NetworkInterfaceManager
 			Debug.Log(request.error);
 			if (callback != null)
 			{
-				callback.buyResponseData(FAILED, "midi_func", -1, false);
+				callback.buyResponseData(FAILED, "first_charge", -1, false);
 			}
 		}
 		else

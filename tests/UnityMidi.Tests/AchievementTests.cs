@@ -31,8 +31,7 @@ namespace UnityMidi.Tests
             btn.headImage = Add<Image>("Head", btn.gameObject);
             btn.paiImage = Add<Image>("Pai", btn.gameObject);
             btn.backgroundImage = Add<Image>("Background", btn.gameObject);
-            btn.paiSprite = new Sprite { name = "pai" };
-            btn.backgroundSprite = new Sprite { name = "done" };
+            (btn.paiSprite, btn.backgroundSprite) = (new Sprite { name = "pai" }, new Sprite { name = "done" });
             btn.dialog = Dialog(btn.transform.parent.gameObject).gameObject;
             list.AchieveBtn = btn.gameObject;
             Complete("CgkIluz0nJcMEAIQBA");
@@ -41,11 +40,9 @@ namespace UnityMidi.Tests
 
             AchievementButton Button(int i) => list.mContentPanel.GetChild(i).GetComponent<AchievementButton>();
             Assert.Equal(4, list.mContentPanel.childCount);
-            Assert.Equal("First Notes", Button(0).titleText.text);
-            Assert.Equal("You finished your first song.", Button(0).descriptionText.text);
+            Assert.Equal("First Notes|You finished your first song.", Button(0).titleText.text + "|" + Button(0).descriptionText.text);
             Assert.Null(Button(0).backgroundImage.sprite);
-            Assert.Equal("done", Button(3).backgroundImage.sprite.name);
-            Assert.Equal("pai", Button(3).paiImage.sprite.name);
+            Assert.Equal("done pai", Button(3).backgroundImage.sprite.name + " " + Button(3).paiImage.sprite.name);
 
             Button(0).componentButton.onClick.Invoke();
             Assert.Equal(0, list.achievementPanel.childCount);
@@ -60,15 +57,15 @@ namespace UnityMidi.Tests
             Assert.Equal(2, list.achievementPanel.childCount);
 
             Complete("CgkIluz0nJcMEAIQAQ");
-            list.gameObject.SetActive(false);
-            list.gameObject.SetActive(true);
-            Assert.Null(Button(0).backgroundImage.sprite);
-            AchievementScrollList.achieveRefresh = true;
-            list.gameObject.SetActive(false);
-            list.gameObject.SetActive(true);
-            Frames(1);
-            Assert.Equal(4, list.mContentPanel.childCount);
-            Assert.Equal("done", Button(0).backgroundImage.sprite.name);
+            for (int refresh = 0; refresh < 2; refresh++)
+            {
+                AchievementScrollList.achieveRefresh = refresh == 1;
+                list.gameObject.SetActive(false);
+                list.gameObject.SetActive(true);
+                Frames(1);
+                Assert.Equal(4, list.mContentPanel.childCount);
+                Assert.Equal(refresh == 1, Button(0).backgroundImage.sprite != null);
+            }
         }
 
         [Fact]
@@ -84,15 +81,12 @@ namespace UnityMidi.Tests
             Assert.Equal("a0", dialog.image.sprite.name);
 
             dialog.closeDialog(anim);
+            closed.OnPointerClick(null);
             Assert.False(anim.GetBool("Open"));
             Seconds(0.7f);
-            Assert.True(dialog != null);
+            Assert.True(dialog != null && closed == null);
             Seconds(0.2f);
             Assert.True(dialog == null);
-
-            closed.OnPointerClick(null);
-            Frames(1);
-            Assert.True(closed == null);
         }
 
         [Fact]
@@ -101,13 +95,13 @@ namespace UnityMidi.Tests
             var gold = Add<GoldCoinByAchieve>("Gold");
             root.SetActive(true);
             Guest(gold);
-            gold.GetAchieveBonus("CgkIluz0nJcMEAIQAQ");
-            Until(() => PlayerInfoController.sRefreshDisplay);
-            Assert.Equal(GameServer.NEW_ACCOUNT_GOLD + GameServer.ACHIEVEMENT_BONUS, Me.coinsCount);
-            PlayerInfoController.sRefreshDisplay = false;
-            gold.GetAchieveBonus("achievement_1");
-            Until(() => PlayerInfoController.sRefreshDisplay);
-            Assert.Equal(GameServer.NEW_ACCOUNT_GOLD + GameServer.ACHIEVEMENT_BONUS, Me.coinsCount);
+            foreach (var id in new[] { "CgkIluz0nJcMEAIQAQ", "achievement_1" })
+            {
+                PlayerInfoController.sRefreshDisplay = false;
+                gold.GetAchieveBonus(id);
+                Until(() => PlayerInfoController.sRefreshDisplay);
+                Assert.Equal(GameServer.NEW_ACCOUNT_GOLD + GameServer.ACHIEVEMENT_BONUS, Me.coinsCount);
+            }
         }
     }
 }

@@ -62,32 +62,12 @@ namespace UnityMidi.Tests
         }
 
         [Fact]
-        public void PaidPurchaseIsSentAndRefusedAndOneWithoutReceiptFails()
+        public void PurchaseIsSentRefusedByTheServerAndNeverPaid()
         {
+            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 7 });
             BuildShop();
-            Guest(iap);
-            screen.ShowProgressBar();
-            iap.OnPurchaseComplete(new Product("gold_1"));
-            Frames(1);
-            Assert.Equal("Unknown", screen.mToastMessage.text);
-            Assert.Equal(0, screen.mProgressBarParent.childCount);
-
-            iap.mVerifyBtn.gameObject.SetActive(true);
             iap.OnPurchaseComplete(new Product("gold_1", Receipt, "GPA.1"));
             Assert.Equal(Receipt + "GPA.1gold_1", PlayerPrefs.GetString("receipt") + PlayerPrefs.GetString("transactionID") + PlayerPrefs.GetString("productId"));
-            Until(() => screen.mToastMessage.text == L("invalidateReceipt"));
-            Assert.False(iap.mVerifyBtn.gameObject.activeSelf);
-            Assert.Equal(0, PlayerPrefs.GetInt("ShowVerify", 9));
-            Assert.Equal(GameServer.NEW_ACCOUNT_GOLD, Me.coinsCount);
-            Assert.False(Me.firstCharge);
-        }
-
-        [Fact]
-        public void FailedCheckKeepsVerifyButtonThroughStartAndManualVerifyResends()
-        {
-            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 7, token = "t" });
-            BuildShop();
-            iap.OnPurchaseComplete(new Product("gold_1", Receipt, "GPA.1"));
             Until(() => iap.mVerifyBtn.gameObject.activeSelf);
             Assert.Equal(L("verifyFailed"), screen.mToastMessage.text);
             Assert.Equal(1, PlayerPrefs.GetInt("ShowVerify", 0));
@@ -98,11 +78,20 @@ namespace UnityMidi.Tests
             Frames(1);
             Assert.True(iap.mVerifyBtn.gameObject.activeSelf);
 
-            StartServer();
+            Guest(iap);
+            screen.ShowProgressBar();
+            iap.OnPurchaseComplete(new Product("gold_1"));
+            Frames(1);
+            Assert.Equal("Unknown", screen.mToastMessage.text);
+            Assert.Equal(0, screen.mProgressBarParent.childCount);
+            Assert.Equal(Receipt, PlayerPrefs.GetString("receipt"));
+
             iap.ManualVerify();
             Until(() => !iap.mVerifyBtn.gameObject.activeSelf);
             Assert.Equal(L("invalidateReceipt"), screen.mToastMessage.text);
             Assert.Equal(0, PlayerPrefs.GetInt("ShowVerify", 9));
+            Assert.Equal(GameServer.NEW_ACCOUNT_GOLD, Me.coinsCount);
+            Assert.False(Me.firstCharge);
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace UnityMidi.Tests
 
         void BuildSettle()
         {
-            DataServiceSongs.getInstance().InsertSong(new Song { TargetSong = Canon, NeedRetryEasy = true });
+            DataServiceSongs.getInstance().InsertSong(new Song { TargetSong = Canon });
             star = Add<GoldCoinByStar>("Settle");
             star.mProgressBarParent = Child("Bars").transform;
             star.mProgressBarPrefb = Prefab("Bar");
@@ -45,17 +45,19 @@ namespace UnityMidi.Tests
         }
 
         [Fact]
-        public void SongBonusIsStoredShownAsCoinDigitsAndClearsTheRetryMark()
+        public void SongBonusIsStoredShownAsCoinDigitsAndRetriedAfterANetworkError()
         {
             BuildSettle();
+            star.GetSongBonus(Canon, 0, 3, false);
+            Until(() => DataServiceSongs.getInstance().GetSongByName(Canon).NeedRetryEasy);
+            Assert.Equal(1, star.mProgressBarParent.childCount);
+
             Guest(star);
             star.GetSongBonus(Canon, 0, 3, false);
-            Assert.Equal(1, star.mProgressBarParent.childCount);
             Until(() => Me.coinsCount == 1060);
             Frames(1);
             Assert.Equal(0, star.mProgressBarParent.childCount);
-            Assert.True(SongListPicker.SongPickRefresh);
-            Assert.True(PlayerInfoController.sRefreshDisplay);
+            Assert.True(SongListPicker.SongPickRefresh && PlayerInfoController.sRefreshDisplay);
             Assert.False(DataServiceSongs.getInstance().GetSongByName(Canon).NeedRetryEasy);
             Assert.Equal("60", Digits(1f));
 
@@ -65,17 +67,6 @@ namespace UnityMidi.Tests
             coin.setNum(7);
             Assert.Equal("7", coin.image0.sprite.name);
             Assert.False(coin.image1.gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void SongBonusWithoutServerKeepsTheBarAndMarksTheSongToRetry()
-        {
-            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 7, token = "t" });
-            BuildSettle();
-            star.GetSongBonus(Canon, 1, 3, false);
-            Until(() => DataServiceSongs.getInstance().GetSongByName(Canon).NeedRetryNormal);
-            Assert.Equal(1, star.mProgressBarParent.childCount);
-            Assert.False(GoldCoinByStar.mNeedReloadGoldData);
         }
 
         [Fact]

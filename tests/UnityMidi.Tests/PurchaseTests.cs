@@ -1,0 +1,148 @@
+using SmartLocalization;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+using UText = UnityEngine.UI.Text;
+
+namespace UnityMidi.Tests
+{
+    // Scenes with a ScreenManager and a player on the server stand-in.
+    public abstract class PlayerSceneTest : GameTest, LoginResponseCallBack
+    {
+        protected ScreenManager screen;
+
+        protected static Player Me => DataServicePlayer.getInstance().GetPlayer();
+        protected static string L(string key) => LanguageManager.Instance.GetTextValue(key);
+
+        protected GameObject Prefab(string name)
+        {
+            var holder = Child("Prefabs");
+            holder.SetActive(false);
+            return Child(name, holder);
+        }
+
+        protected void Screen()
+        {
+            Add<EventSystem>("EventSystem");
+            screen = Add<ScreenManager>("ScreenManager");
+            screen.mToast = Add<Animator>("Toast");
+            screen.mToastMessage = Add<UText>("ToastText", screen.mToast.gameObject);
+            screen.mProgressBarParent = Child("Bars").transform;
+            screen.mProgressBarPrefb = Prefab("Bar");
+        }
+
+        // A guest account, kept as LoginDialogController keeps it.
+        protected void Guest(MonoBehaviour context)
+        {
+            StartServer();
+            NetworkInterfaceManager.getInstance().GuestRegister(context, this);
+            Until(() => Me.uid != 0);
+        }
+
+        public virtual void responseData(int status, Player player) => DataServicePlayer.getInstance().UpdatePlayer(player);
+    }
+
+    public class PurchaseTests : PlayerSceneTest
+    {
+        const string Receipt = """{"Store":"GooglePlay","Payload":"{\"json\":\"order-1\",\"signature\":\"c2ln\"}"}""";
+        IAPController iap;
+
+        void BuildShop(GameObject page = null)
+        {
+            Screen();
+            iap = Add<IAPController>("IAP", page);
+            iap.mScreenManager = screen;
+            iap.mVerifyBtn = Add<Button>("Verify");
+            iap.mVerifyBtn.gameObject.SetActive(false);
+            iap.mBonusAnimator = Add<Animator>("Bonus");
+            iap.mBonusAnimator.gameObject.SetActive(false);
+            root.SetActive(true);
+        }
+
+        [Fact]
+        public void PurchaseIsSentRefusedByTheServerAndNeverPaid()
+        {
+            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 7 });
+            BuildShop();
+            iap.OnPurchaseComplete(new Product("gold_1", Receipt, "GPA.1"));
+            Assert.Equal(Receipt + "GPA.1gold_1", PlayerPrefs.GetString("receipt") + PlayerPrefs.GetString("transactionID") + PlayerPrefs.GetString("productId"));
+            Until(() => iap.mVerifyBtn.gameObject.activeSelf);
+            Assert.Equal(L("verifyFailed"), screen.mToastMessage.text);
+            Assert.Equal(1, PlayerPrefs.GetInt("ShowVerify", 0));
+
+            var again = Add<IAPController>("IAP2");
+            (again.mScreenManager, again.mBonusAnimator, again.mVerifyBtn) = (screen, iap.mBonusAnimator, iap.mVerifyBtn);
+            iap.mVerifyBtn.gameObject.SetActive(false);
+            Frames(1);
+            Assert.True(iap.mVerifyBtn.gameObject.activeSelf);
+
+            Guest(iap);
+            screen.ShowProgressBar();
+            iap.OnPurchaseComplete(new Product("gold_1"));
+            Frames(1);
+            Assert.Equal("Unknown", screen.mToastMessage.text);
+            Assert.Equal(0, screen.mProgressBarParent.childCount);
+            Assert.Equal(Receipt, PlayerPrefs.GetString("receipt"));
+
+            iap.ManualVerify();
+            Until(() => !iap.mVerifyBtn.gameObject.activeSelf);
+            Assert.Equal(L("invalidateReceipt"), screen.mToastMessage.text);
+            Assert.Equal(0, PlayerPrefs.GetInt("ShowVerify", 9));
+            Assert.Equal(GameServer.NEW_ACCOUNT_GOLD, Me.coinsCount);
+            Assert.False(Me.firstCharge);
+        }
+
+        [Fact]
+        public void TopUpDialogShowsItsArtAndMakesTheShopSkipTheBonusDialogOnce()
+        {
+            var page = Child("Shop");
+            page.SetActive(false);
+            var top = Add<TopUpDialogController>("TopUp");
+            top.mTitleImage = Add<Image>("Title", top.gameObject);
+            top.mIntroText = Add<UText>("Intro", top.gameObject);
+            top.mInstruText = Add<UText>("Instru", top.gameObject);
+            top.mThemeText = Add<UText>("Theme", top.gameObject);
+            top.gameObject.SetActive(false);
+            BuildShop(page);
+
+            PlayerPrefs.SetString("LocalizationKey", "zh-CN");
+            top.gameObject.SetActive(true);
+            Assert.Equal("bonus_cn", top.mTitleImage.sprite.name);
+            Assert.Equal(L("top_up_intro") + L("electronicOrgan") + L("skin_forest"), top.mIntroText.text + top.mInstruText.text + top.mThemeText.text);
+            PlayerPrefs.SetString("LocalizationKey", "ja-JP");
+            top.gameObject.SetActive(false);
+            top.gameObject.SetActive(true);
+            Assert.Equal("bonus_en", top.mTitleImage.sprite.name);
+
+            bool BonusOpensOnEnable()
+            {
+                iap.mBonusAnimator.SetBool("Open", false);
+                page.SetActive(false);
+                page.SetActive(true);
+                Seconds(0.6f);
+                return iap.mBonusAnimator.GetBool("Open");
+            }
+            top.SetLaunchFromIAPDialog();
+            Assert.False(BonusOpensOnEnable());
+            Assert.True(BonusOpensOnEnable());
+            DataServicePlayer.getInstance().UpdateFirstChargeStatus(true);
+            Assert.False(BonusOpensOnEnable());
+        }
+
+        [Fact]
+        public void ShopScrollerPagesByHalvesAndStopsAtBothEnds()
+        {
+            var list = Add<IAPScrollerList>("Scroller");
+            root.SetActive(true);
+            foreach (var (right, expected) in new[] { (true, 0.5f), (true, 1f), (true, 1f), (false, 0.5f), (false, 0f), (false, 0f) })
+            {
+                if (right) list.rightButtonClick(); else list.leftButtonClick();
+                Seconds(0.6f);
+                Assert.Equal(expected, list.horizontalNormalizedPosition);
+            }
+            Assert.Equal(0, list.index);
+        }
+    }
+}

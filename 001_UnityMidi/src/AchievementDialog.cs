@@ -37,6 +37,12 @@ public class AchievementDialog : MonoBehaviour {
 
     }
 
+    // The close button answers only once the opening animation has played.
+    private void addListener()
+    {
+        closeBtn.onClick.AddListener(() => closeDialog(GetComponent<Animator>()));
+    }
+
     private void destoryDialog()
     {
         Destroy(this.gameObject);

@@ -75,12 +75,14 @@ namespace UnityMidi.Tests
             var dialog = Dialog();
             var anim = dialog.gameObject.AddComponent<Animator>();
             anim.SetBool("Open", true);
+            dialog.closeBtn = Add<Button>("Close", dialog.gameObject);
             var closed = Add<AchievementClosed>("Closed");
             root.SetActive(true);
             Frames(1);
             Assert.Equal("a0", dialog.image.sprite.name);
 
-            dialog.closeDialog(anim);
+            Seconds(0.8f);
+            dialog.closeBtn.onClick.Invoke();
             closed.OnPointerClick(null);
             Assert.False(anim.GetBool("Open"));
             Seconds(0.7f);

@@ -32,6 +32,7 @@ namespace UnityMidi.Tests
             prefabs.SetActive(false);
             var particle = Child("ParticleCanvas", prefabs);
             particle.AddComponent<Canvas>();
+            particle.tag = "Particle";
             imageEvent.particleCanvas = particle;
             particle.AddComponent<LoadingDots>();
             Add<Text>("Dots", particle).text = "Loading";
@@ -48,6 +49,11 @@ namespace UnityMidi.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("firstLanguage", 0));
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("clickScreen"), launch.prompt.text);
             Assert.True(launch.prompt.text[0] > 0x3000, "a Japanese prompt");
+            Language("en_US.UTF-8");
+            var again = Object.Instantiate(launch.gameObject); // a second start
+            Frames(1);
+            Object.Destroy(again);
+            Assert.Equal("ja-JP", PlayerPrefs.GetString("LocalizationKey", ""));
             var chapterOne = DataServiceSongs.getInstance().GetSongsByChapter(0);
             Assert.Equal(3, chapterOne.Count);
             Assert.False(DataServiceSongs.getInstance().GetSongByName("Canon in D - Pachelbel").Unlock);
@@ -80,7 +86,9 @@ namespace UnityMidi.Tests
                 Assert.False(imageEvent.mainCanvas.activeSelf);
                 Assert.True(camera.orthographic);
                 Assert.Equal(500, camera.orthographicSize);
-                
+                var canvas = GameObject.FindWithTag("Particle").GetComponent<Canvas>();
+                Assert.Equal(RenderMode.ScreenSpaceCamera, canvas.renderMode);
+                Assert.Same(camera, canvas.worldCamera);
                 Frames(2);
                 Assert.Equal("NoraMainMenu", loaded);
             }

@@ -1,0 +1,57 @@
+using UnityEngine;
+using Xunit;
+
+namespace UnityMidi.Tests
+{
+    public class CanvasGroupManagerTests : MenuScene
+    {
+        bool Prompted()
+        {
+            fader.songListBackClick();
+            Seconds(0.9f);
+            return fader.mIAPPromptDialog.gameObject.activeSelf;
+        }
+
+        [Fact]
+        public void ChapterChoiceFadesInPickerAndBackFadesOutAndPromptsPurchaseOnce()
+        {
+            BuildMenu();
+            var chapters = Add<ChapterController>("Chapters");
+            chapters.mCanvasGroupManager = fader;
+            DataServiceSongs.getInstance().InsertSong(new Song { TargetSong = "A", Chapter = 0 });
+            root.SetActive(true);
+            chapters.OnChapterClick(3);
+            Assert.Equal(3, PlayerPrefs.GetInt("chapterNum", 0));
+            Assert.Equal(1, flower.GetInteger("State"));
+            Seconds(0.5f);
+            Assert.True(CanvasGroupManager.InputLock);
+            Seconds(0.3f);
+            Assert.False(CanvasGroupManager.InputLock);
+            Assert.True(picker.alpha == 1 && picker.interactable && chapter.GetComponent<CanvasGroup>().alpha == 0);
+            var canvas = picker.transform.parent;
+            Assert.Same(picker.transform, canvas.GetChild(canvas.childCount - 2));
+            Assert.Same(fader.mForeground, canvas.GetChild(canvas.childCount - 1));
+
+            fader.closeSongPicker();
+            fader.songListBackClick();
+            Assert.True(CanvasGroupManager.InputLock);
+            Assert.Equal(2, flower.GetInteger("State"));
+            Seconds(0.25f);
+            Assert.NotSame(fader.chapterForeground, flower.transform.parent);
+            Seconds(0.1f);
+            Assert.Same(fader.chapterForeground, flower.transform.parent);
+            Seconds(0.5f);
+            Assert.False(CanvasGroupManager.InputLock || picker.gameObject.activeSelf);
+            Assert.True(chapter.GetComponent<CanvasGroup>().interactable);
+            Assert.False(fader.mIAPPromptDialog.gameObject.activeSelf); // a chapter-one song is locked
+
+            DataServiceSongs.getInstance().UnlockSong("A");
+            DataServicePlayer.getInstance().UpdateFirstChargeStatus(true);
+            Assert.False(Prompted());
+            DataServicePlayer.getInstance().UpdateFirstChargeStatus(false);
+            Assert.True(Prompted());
+            screens.CloseDialog(fader.mIAPPromptDialog);
+            Assert.False(Prompted());
+        }
+    }
+}

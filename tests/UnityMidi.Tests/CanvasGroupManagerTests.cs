@@ -9,7 +9,7 @@ namespace UnityMidi.Tests
         {
             fader.songListBackClick();
             Seconds(0.9f);
-            return fader.mIAPPromptDialog.gameObject.activeSelf;
+            return On(fader.mIAPPromptDialog);
         }
 
         [Fact]
@@ -41,9 +41,8 @@ namespace UnityMidi.Tests
             Seconds(0.1f);
             Assert.Same(fader.chapterForeground, flower.transform.parent);
             Seconds(0.5f);
-            Assert.False(CanvasGroupManager.InputLock || picker.gameObject.activeSelf);
+            Assert.False(CanvasGroupManager.InputLock || On(picker) || On(fader.mIAPPromptDialog)); // "A" is locked
             Assert.True(chapter.GetComponent<CanvasGroup>().interactable);
-            Assert.False(fader.mIAPPromptDialog.gameObject.activeSelf); // a chapter-one song is locked
 
             DataServiceSongs.getInstance().UnlockSong("A");
             DataServicePlayer.getInstance().UpdateFirstChargeStatus(true);

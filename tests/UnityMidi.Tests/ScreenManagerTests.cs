@@ -6,15 +6,20 @@ using Xunit;
 
 namespace UnityMidi.Tests
 {
-    /// <summary>The main menu's panels, picker cross-fade and screen manager, joined as the scene joins them.</summary>
+    // The main menu's panels, picker cross-fade and screen manager, joined as the scene joins them.
     public abstract class MenuScene : GameTest
     {
         protected ScreenManager screens;
         protected CanvasGroupManager fader;
         protected Animator chapter, settings, dialog, flower;
         protected CanvasGroup picker;
+        protected GameObject prefabs;
 
-        protected Animator Panel(string name, GameObject parent = null)
+        protected static bool On(Component c) => c.gameObject.activeSelf;
+
+        protected static bool Open(Animator a) => On(a) && a.GetBool("Open");
+
+        protected Animator Panel(string name, GameObject parent)
         {
             var a = Add<Animator>(name, parent);
             a.gameObject.SetActive(false);
@@ -34,14 +39,14 @@ namespace UnityMidi.Tests
             chapter.gameObject.AddComponent<CanvasGroup>();
             picker = Add<CanvasGroup>("SongPicker", canvas);
             picker.alpha = 0;
-            picker.gameObject.SetActive(false);
             screens.SongPicker = fader.songPicker = picker.gameObject;
+            picker.gameObject.SetActive(false);
             settings = Panel("Settings", canvas);
             dialog = Panel("Dialog", canvas);
             screens.mToast = Panel("Toast", canvas);
             screens.mToastMessage = Add<Text>("Message", screens.mToast.gameObject);
             screens.mProgressBarParent = Child("Bars").transform;
-            var prefabs = Child("Prefabs");
+            prefabs = Child("Prefabs");
             prefabs.SetActive(false);
             screens.mProgressBarPrefb = Child("Bar", prefabs);
             fader.chapterForeground = Child("ChapterForeground").transform;
@@ -65,26 +70,25 @@ namespace UnityMidi.Tests
             BuildMenu();
             root.SetActive(true);
             screens.OpenPanel(settings);
-            Assert.True(settings.gameObject.activeSelf && settings.GetBool("Open"));
-            Assert.True(chapter.gameObject.activeSelf && !chapter.GetBool("Open"));
+            Assert.True(Open(settings) && On(chapter) && !chapter.GetBool("Open"));
             Frames(1);
-            Assert.False(chapter.gameObject.activeSelf);
-            screens.OpenPanel(settings);
+            Assert.False(On(chapter));
+            screens.OpenPanel(settings); // already open: nothing happens
             Frames(1);
-            Assert.True(settings.gameObject.activeSelf && settings.GetBool("Open"));
+            Assert.True(Open(settings));
 
             screens.OpenDialog(dialog);
-            Assert.True(dialog.gameObject.activeSelf && dialog.GetBool("Open"));
+            Assert.True(Open(dialog));
             screens.CloseDialog(dialog);
             Frames(1);
-            Assert.False(dialog.gameObject.activeSelf);
+            Assert.False(On(dialog));
 
             screens.ShowToast("hello");
             Assert.Equal("hello", screens.mToastMessage.text);
             Seconds(2.9f);
-            Assert.True(screens.mToast.gameObject.activeSelf && screens.mToast.GetBool("Show"));
+            Assert.True(On(screens.mToast) && screens.mToast.GetBool("Show"));
             Seconds(0.6f);
-            Assert.False(screens.mToast.gameObject.activeSelf);
+            Assert.False(On(screens.mToast));
 
             screens.ShowProgressBar();
             screens.ShowProgressBar();
@@ -106,7 +110,7 @@ namespace UnityMidi.Tests
             CanvasGroupManager.InputLock = false;
             CanvasGroupManager.playing = true;
             Back();
-            Assert.True(dialog.GetBool("Open"));
+            Assert.True(Open(dialog));
             CanvasGroupManager.playing = false;
             Back();
             Assert.False(dialog.GetBool("Open"));
@@ -114,17 +118,16 @@ namespace UnityMidi.Tests
             fader.openSongPicker();
             Seconds(1);
             Back();
-            Assert.True(CanvasGroupManager.InputLock);
-            Assert.Equal(2, flower.GetInteger("State"));
+            Assert.True(CanvasGroupManager.InputLock && flower.GetInteger("State") == 2);
             Seconds(1);
-            Assert.False(picker.gameObject.activeSelf);
+            Assert.False(On(picker));
 
             screens.OpenPanel(settings);
             Frames(1);
             Back();
-            Assert.True(chapter.gameObject.activeSelf && chapter.GetBool("Open"));
+            Assert.True(Open(chapter));
             Frames(1);
-            Assert.False(settings.gameObject.activeSelf);
+            Assert.False(On(settings));
 
             string exit = LanguageManager.Instance.GetTextValue("exitGame");
             Back();

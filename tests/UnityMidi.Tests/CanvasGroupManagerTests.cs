@@ -21,10 +21,9 @@ namespace UnityMidi.Tests
             DataServiceSongs.getInstance().InsertSong(new Song { TargetSong = "A", Chapter = 0 });
             root.SetActive(true);
             chapters.OnChapterClick(3);
-            Assert.Equal(3, PlayerPrefs.GetInt("chapterNum", 0));
-            Assert.Equal(1, flower.GetInteger("State"));
+            Assert.True(PlayerPrefs.GetInt("chapterNum", 0) == 3 && flower.GetInteger("State") == 1);
             Seconds(0.5f);
-            Assert.True(CanvasGroupManager.InputLock);
+            Assert.True(CanvasGroupManager.InputLock && picker.alpha < 1);
             Seconds(0.3f);
             Assert.False(CanvasGroupManager.InputLock);
             Assert.True(picker.alpha == 1 && picker.interactable && chapter.GetComponent<CanvasGroup>().alpha == 0);
@@ -34,8 +33,7 @@ namespace UnityMidi.Tests
 
             fader.closeSongPicker();
             fader.songListBackClick();
-            Assert.True(CanvasGroupManager.InputLock);
-            Assert.Equal(2, flower.GetInteger("State"));
+            Assert.True(CanvasGroupManager.InputLock && flower.GetInteger("State") == 2);
             Seconds(0.25f);
             Assert.NotSame(fader.chapterForeground, flower.transform.parent);
             Seconds(0.1f);

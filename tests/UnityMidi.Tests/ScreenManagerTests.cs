@@ -65,7 +65,7 @@ namespace UnityMidi.Tests
         }
 
         [Fact]
-        public void PanelsDialogsToastAndProgressBar()
+        public void PanelsToastAndProgressBar()
         {
             BuildMenu();
             root.SetActive(true);
@@ -76,12 +76,6 @@ namespace UnityMidi.Tests
             screens.OpenPanel(settings); // already open: nothing happens
             Frames(1);
             Assert.True(Open(settings));
-
-            screens.OpenDialog(dialog);
-            Assert.True(Open(dialog));
-            screens.CloseDialog(dialog);
-            Frames(1);
-            Assert.False(On(dialog));
 
             screens.ShowToast("hello");
             Assert.Equal("hello", screens.mToastMessage.text);
@@ -105,6 +99,7 @@ namespace UnityMidi.Tests
             BuildMenu(); // no MainMenuController: an armed exit fails on it instead of ending the process
             root.SetActive(true);
             screens.OpenDialog(dialog);
+            Assert.True(Open(dialog));
             CanvasGroupManager.InputLock = true;
             Back();
             CanvasGroupManager.InputLock = false;
@@ -114,6 +109,8 @@ namespace UnityMidi.Tests
             CanvasGroupManager.playing = false;
             Back();
             Assert.False(dialog.GetBool("Open"));
+            Frames(1);
+            Assert.False(On(dialog));
 
             fader.openSongPicker();
             Seconds(1);

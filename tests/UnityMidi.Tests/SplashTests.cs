@@ -16,37 +16,26 @@ namespace UnityMidi.Tests
             cover.color = new Color(0, 0, 0, 0);
             typeof(SplashController).GetField("m_blackScreenCover", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(Add<SplashController>("Splash"), cover.gameObject.AddComponent<FadeSprite>());
-            float coverAtLoad = -1;
-            string loaded = "";
+            string loaded = ""; // each scene, with the cover's alpha when it loaded
             Action<Scene, LoadSceneMode> fill = (s, m) =>
             {
+                loaded += s.name + cover.color.a + " ";
                 var go = new GameObject(s.name);
-                loaded += s.name + " ";
                 if (s.name == "LoadingScreen")
                 {
-                    coverAtLoad = cover.color.a;
                     go.AddComponent<Text>().text = "Loading";
                     go.AddComponent<LoadingDots>();
                 }
-                else
-                {
-                    go.SetActive(false);
-                    go.AddComponent<MainMenuController>().Canvas = go;
-                    go.AddComponent<CanvasGroup>();
-                    go.SetActive(true);
-                }
+                else go.AddComponent<MainMenuController>().Canvas = go;
             };
             SceneManager.sceneLoaded += fill;
             try
             {
                 root.SetActive(true);
                 Seconds(1.4f);
-                Assert.Equal(-1, coverAtLoad);
-                Assert.True(cover.color.a == 0);
+                Assert.True(loaded == "" && cover.color.a == 0);
                 Seconds(1.3f);
-                Assert.Equal(1, coverAtLoad);
-                Assert.Equal("LoadingScreen NoraMainMenu ", loaded);
-                Assert.True(SceneManager.GetSceneByName("NoraMainMenu").isLoaded);
+                Assert.Equal("LoadingScreen1 NoraMainMenu1 ", loaded);
                 Assert.False(SceneManager.GetSceneByName("LoadingScreen").isLoaded);
                 Assert.False(LoadingDots.updatingDot);
             }

@@ -1,0 +1,141 @@
+using SmartLocalization;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace UnityMidi.Tests
+{
+    // The main menu's panels, picker cross-fade and screen manager, joined as the scene joins them.
+    public abstract class MenuScene : GameTest
+    {
+        protected ScreenManager screens;
+        protected CanvasGroupManager fader;
+        protected Animator chapter, settings, dialog, flower;
+        protected CanvasGroup picker;
+        protected GameObject prefabs;
+
+        protected static bool On(Component c) => c.gameObject.activeSelf;
+
+        protected static bool Open(Animator a) => On(a) && a.GetBool("Open");
+
+        protected Animator Panel(string name, GameObject parent)
+        {
+            var a = Add<Animator>(name, parent);
+            a.gameObject.SetActive(false);
+            return a;
+        }
+
+        protected void BuildMenu()
+        {
+            Add<EventSystem>("EventSystem");
+            screens = Add<ScreenManager>("ScreenManager");
+            fader = screens.gameObject.AddComponent<CanvasGroupManager>();
+            var canvas = Child("Canvas");
+            screens.mForeground = fader.mForeground = Child("Foreground", canvas).transform;
+            screens.initiallyOpen = chapter = Add<Animator>("Chapter", canvas);
+            chapter.SetBool("Open", true);
+            fader.chapter = chapter.gameObject;
+            chapter.gameObject.AddComponent<CanvasGroup>();
+            picker = Add<CanvasGroup>("SongPicker", canvas);
+            picker.alpha = 0;
+            screens.SongPicker = fader.songPicker = picker.gameObject;
+            picker.gameObject.SetActive(false);
+            settings = Panel("Settings", canvas);
+            dialog = Panel("Dialog", canvas);
+            screens.mToast = Panel("Toast", canvas);
+            screens.mToastMessage = Add<Text>("Message", screens.mToast.gameObject);
+            screens.mProgressBarParent = Child("Bars").transform;
+            prefabs = Child("Prefabs");
+            prefabs.SetActive(false);
+            screens.mProgressBarPrefb = Child("Bar", prefabs);
+            fader.chapterForeground = Child("ChapterForeground").transform;
+            fader.flower = Add<Flower>("Flower");
+            flower = fader.flower.anim = fader.flower.gameObject.AddComponent<Animator>();
+            fader.mIAPPromptDialog = Panel("IAPPrompt", canvas);
+        }
+    }
+
+    public class ScreenManagerTests : MenuScene
+    {
+        void Back()
+        {
+            EngineHost.PressKey(KeyCode.Escape);
+            Frames(1);
+        }
+
+        [Fact]
+        public void PanelsToastAndProgressBar()
+        {
+            BuildMenu();
+            root.SetActive(true);
+            screens.OpenPanel(settings);
+            Assert.True(Open(settings) && On(chapter) && !chapter.GetBool("Open"));
+            Frames(1);
+            Assert.False(On(chapter));
+            screens.OpenPanel(settings); // already open: nothing happens
+            Frames(1);
+            Assert.True(Open(settings));
+
+            screens.ShowToast("hello");
+            Assert.Equal("hello", screens.mToastMessage.text);
+            Seconds(2.9f);
+            Assert.True(On(screens.mToast) && screens.mToast.GetBool("Show"));
+            Seconds(0.6f);
+            Assert.False(On(screens.mToast));
+
+            screens.ShowProgressBar();
+            screens.ShowProgressBar();
+            Assert.Equal(1, screens.mProgressBarParent.childCount);
+            screens.DismissProgressBar();
+            Frames(1);
+            Assert.Equal(0, screens.mProgressBarParent.childCount);
+        }
+
+        [Fact]
+        public void BackKeyClosesDialogThenPickerThenReturnsToChapterWhereItArmsExit()
+        {
+            PlayerPrefs.SetInt("whetherShowIAP", 1);
+            BuildMenu(); // no MainMenuController: an armed exit fails on it instead of ending the process
+            root.SetActive(true);
+            screens.OpenDialog(dialog);
+            Assert.True(Open(dialog));
+            CanvasGroupManager.InputLock = true;
+            Back();
+            CanvasGroupManager.InputLock = false;
+            CanvasGroupManager.playing = true;
+            Back();
+            Assert.True(Open(dialog));
+            CanvasGroupManager.playing = false;
+            Back();
+            Assert.False(dialog.GetBool("Open"));
+            Frames(1);
+            Assert.False(On(dialog));
+
+            fader.openSongPicker();
+            Seconds(1);
+            Back();
+            Assert.True(CanvasGroupManager.InputLock && flower.GetInteger("State") == 2);
+            Seconds(1);
+            Assert.False(On(picker));
+
+            screens.OpenPanel(settings);
+            Frames(1);
+            Back();
+            Assert.True(Open(chapter));
+            Frames(1);
+            Assert.False(On(settings));
+
+            string exit = LanguageManager.Instance.GetTextValue("exitGame");
+            Back();
+            Assert.Equal(exit, screens.mToastMessage.text);
+            screens.mToastMessage.text = "";
+            Seconds(2.5f);
+            Back(); // armed: goes to the exit, not the toast
+            Assert.Equal("", screens.mToastMessage.text);
+            Seconds(1);
+            Back();
+            Assert.Equal(exit, screens.mToastMessage.text);
+        }
+    }
+}

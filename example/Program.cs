@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-static class Program
+public static class TitleSceneHost
 {
     static GameObject root;
 
@@ -44,7 +44,7 @@ static class Program
     }
 
     // Inactive objects, fields wired, then activated, as Unity deserialises a scene before Awake.
-    static (LauchManager, ImageEvent) BuildTitleScene()
+    public static (LauchManager, ImageEvent) BuildTitleScene()
     {
         root = new GameObject("Title");
         root.SetActive(false);
@@ -67,6 +67,7 @@ static class Program
         prefabs.SetActive(false);
         var particle = Child("ParticleCanvas", prefabs);
         particle.AddComponent<Canvas>();
+        particle.tag = "Particle";
         particle.AddComponent<LoadingDots>();
         Add<Text>("Dots", particle).text = "Loading";
         imageEvent.particleCanvas = particle;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace UnityMidi.Tests
@@ -11,39 +10,12 @@ namespace UnityMidi.Tests
         ImageEvent imageEvent;
         Camera camera;
 
-        void BuildTitleScene()
-        {
-            camera = Add<Camera>("Main Camera");
-            camera.gameObject.tag = "MainCamera";
-            camera.gameObject.AddComponent<Animator>();
-            launch = Add<LauchManager>("LauchManager");
-            imageEvent = Add<ImageEvent>("ImageEvent");
-            launch.titleText = Add<Image>("Title");
-            launch.titleText.gameObject.AddComponent<Animator>();
-            launch.titleStatic = Add<Image>("TitleStatic");
-            launch.prompt = Add<Text>("Prompt");
-            launch.imageEvent = imageEvent;
-            imageEvent.lauchManager = launch;
-            imageEvent.titleImage = launch.titleText;
-            imageEvent.titleStatic = launch.titleStatic;
-            imageEvent.plane = Child("Plane");
-            imageEvent.mainCanvas = Child("MainCanvas");
-            var prefabs = Child("Prefabs");
-            prefabs.SetActive(false);
-            var particle = Child("ParticleCanvas", prefabs);
-            particle.AddComponent<Canvas>();
-            particle.tag = "Particle";
-            imageEvent.particleCanvas = particle;
-            particle.AddComponent<LoadingDots>();
-            Add<Text>("Dots", particle).text = "Loading";
-            root.SetActive(true);
-        }
-
         [Fact]
         public void FirstLaunchPicksSystemLanguageLoadsSongsAndTapsSwitchToMainMenu()
         {
             Language("ja_JP.UTF-8");
-            BuildTitleScene();
+            (launch, imageEvent) = TitleSceneHost.BuildTitleScene(); // the start's own scene
+            camera = Camera.main;
             Frames(1);
             Assert.Equal("ja-JP", PlayerPrefs.GetString("LocalizationKey", ""));
             Assert.Equal(1, PlayerPrefs.GetInt("firstLanguage", 0));

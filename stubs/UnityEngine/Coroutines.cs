@@ -5,15 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     public sealed class WaitUntil
     {
@@ -22,7 +20,7 @@ namespace UnityEngine
     }
 
     // Done when the engine (a scene load) or a request thread calls Finish.
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         volatile bool done;
         internal AsyncOperation() { }
@@ -31,7 +29,7 @@ namespace UnityEngine
         internal void Finish() => done = true;
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
 

@@ -33,16 +33,11 @@ namespace UnityEngine.EventSystems
 
     public class StandaloneInputModule : BaseInputModule { }
 
-    public interface IEventSystemHandler { }
-
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
     // What a host hands to a click handler.
-    public class PointerEventData
-    {
-        public PointerEventData(EventSystem eventSystem) { }
-    }
+    public class PointerEventData { }
 }

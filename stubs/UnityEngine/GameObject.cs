@@ -111,8 +111,6 @@ namespace UnityEngine
             foreach (var child in g.transform.children) Collect(child.gameObject, includeInactive, found);
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
-
         public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
@@ -173,7 +171,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, due = Time.now + time });
 
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.name == methodName);
     }
 

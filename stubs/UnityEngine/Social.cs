@@ -23,7 +23,6 @@ namespace UnityEngine
         sealed class NoPlatform : ISocialPlatform, ILocalUser
         {
             public ILocalUser localUser => this;
-            public bool authenticated => false;
             public void Authenticate(Action<bool> callback) => callback(false);
             public void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback) => callback(new IAchievementDescription[0]);
         }
@@ -40,7 +39,6 @@ namespace UnityEngine.SocialPlatforms
 
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 

@@ -1,14 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// A song's play progress at one difficulty (ProgressTable.db).
+/// A song's play progress (ProgressTable.db).
 /// </summary>
 public class SongProgress
 {
 	[PrimaryKey, AutoIncrement]
 	public int Id { get; set; }
 	public string TargetSong { get; set; }
-	public int Level { get; set; }
 	public float Completeness { get; set; }
 }
 

@@ -20,12 +20,12 @@ namespace UnityMidi.Tests
     {
         static readonly List<(FieldInfo field, object value)> initialStatics = Snapshot();
         readonly string lang = Environment.GetEnvironmentVariable("LANG");
+        readonly string home = Path.Combine(Path.GetTempPath(), "unitymidi-" + Guid.NewGuid().ToString("N"));
         protected readonly GameObject root;
         Microsoft.AspNetCore.Builder.WebApplication server;
 
         protected GameTest()
         {
-            string home = Path.Combine(Path.GetTempPath(), "unitymidi-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_DATA_HOME", home);
             Environment.SetEnvironmentVariable("UNITY_HOSTS", "game-api.example=127.0.0.1");
             foreach (var (field, value) in initialStatics) field.SetValue(null, value);
@@ -90,6 +90,7 @@ namespace UnityMidi.Tests
         {
             server?.StopAsync().Wait();
             Environment.SetEnvironmentVariable("LANG", lang);
+            if (Directory.Exists(home)) Directory.Delete(home, true);
         }
     }
 }

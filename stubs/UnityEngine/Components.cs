@@ -79,14 +79,9 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(GetBool(OpenId) ? "Open" : "Closed");
 
-        public bool isInitialized
-        {
-            get
-            {
-                if (isActiveAndEnabled) initialized = true;
-                return initialized;
-            }
-        }
+        public bool isInitialized => initialized;
+
+        void OnEnable() { initialized = true; }
     }
 
     public sealed class Light : Behaviour { }
@@ -133,9 +128,8 @@ namespace UnityEngine
     public sealed class Texture2D : Object
     {
         public int width { get; }
-        public int height { get; }
 
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width) { this.width = width; }
     }
 
     public sealed class Sprite : Object

@@ -29,7 +29,7 @@ namespace UnityEngine
             using (FileStream s = File.OpenRead(file)) n = s.Read(head, 0, head.Length);
             bool png = n == 24 && head[1] == 'P' && head[2] == 'N' && head[3] == 'G';
             int Int(int at) => head[at] << 24 | head[at + 1] << 16 | head[at + 2] << 8 | head[at + 3];
-            return new Texture2D(png ? Int(16) : 0, png ? Int(20) : 0) { name = name };
+            return new Texture2D(png ? Int(16) : 0) { name = name };
         }
     }
 }

@@ -29,6 +29,8 @@ namespace UnityMidi.Tests
             Environment.SetEnvironmentVariable("UNITY_DATA_HOME", home);
             Environment.SetEnvironmentVariable("UNITY_HOSTS", "game-api.example=127.0.0.1");
             foreach (var (field, value) in initialStatics) field.SetValue(null, value);
+            SoundPlugin.SoundPlayer.PlayedNotes.Clear();
+            SoundPlugin.SoundPlayer.SoundingKeys.Clear();
             SceneManager.LoadSceneAsync("Test");
             EngineHost.RunFrame(0);
             root = new GameObject("root");

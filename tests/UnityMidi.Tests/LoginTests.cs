@@ -97,9 +97,10 @@ namespace UnityMidi.Tests
             screen.OpenDialog(dialog.mLoginDialogAnima);
             dialog.RegsterNameInput.text = "alice";
             dialog.RegisterPasswordInput.text = "secret1";
+            dialog.MaleToggle.isOn = true;
             Expect("loginSuccess", dialog.OnRegisterBtnClick);
             Player p = Stored();
-            Assert.Equal((1, "alice", "username", 0, GameServer.NEW_ACCOUNT_GOLD), (p.uid, p.userName, p.loginType, p.gender, p.coinsCount));
+            Assert.Equal((1, "alice", "username", 1, GameServer.NEW_ACCOUNT_GOLD), (p.uid, p.userName, p.loginType, p.gender, p.coinsCount));
             Assert.NotEmpty(p.token);
             Frames(2);
             Assert.False(dialog.gameObject.activeSelf);

@@ -42,7 +42,6 @@ namespace UnityMidi.Tests
             new HttpClient().GetStringAsync("http://127.0.0.1:3001/regist?type=imei").Wait(); // uid 1
             DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 1 });
             PlayerPrefs.SetString("previewSong", "Ode to Joy - Beethoven");
-            SoundPlayer.PlayedNotes.Clear();
             Build();
             menu.SwitchToSongPickerScreen(2);
             Assert.True(On(picker) && !On(chapter));

@@ -13,8 +13,6 @@ namespace UnityMidi.Tests
 
         void Build()
         {
-            SoundPlayer.PlayedNotes.Clear();
-            SoundPlayer.SoundingKeys.Clear();
             var screen = Add<ScreenManager>("Screen");
             bars = screen.mProgressBarParent = Child("Bars").transform;
             var prefabs = Child("Prefabs");

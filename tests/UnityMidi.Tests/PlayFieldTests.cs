@@ -14,7 +14,6 @@ namespace UnityMidi.Tests
 
         void BuildPlayField()
         {
-            SoundPlayer.PlayedNotes.Clear();
             controller = Add<PlayingController>("GameController");
             controller.gameObject.tag = "GameController";
             pool = controller.mBallPool = Add<BallPool>("BallPool");

@@ -121,7 +121,9 @@ namespace UnityMidi.Tests
                 iap.mBonusAnimator.SetBool("Open", false);
                 page.SetActive(false);
                 page.SetActive(true);
-                Seconds(0.6f);
+                Seconds(0.4f);
+                Assert.False(iap.mBonusAnimator.GetBool("Open"));
+                Seconds(0.2f);
                 return iap.mBonusAnimator.GetBool("Open");
             }
             top.SetLaunchFromIAPDialog();

@@ -30,6 +30,7 @@ namespace UnityMidi.Tests
         {
             Add<EventSystem>("EventSystem");
             screens = Add<ScreenManager>("ScreenManager");
+            // mainMenuController is left unwired on purpose: an armed second Back calls ExitGame, which kills the process.
             fader = screens.gameObject.AddComponent<CanvasGroupManager>();
             var canvas = Child("Canvas");
             screens.mForeground = fader.mForeground = Child("Foreground", canvas).transform;

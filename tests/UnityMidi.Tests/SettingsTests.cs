@@ -78,16 +78,18 @@ namespace UnityMidi.Tests
         [Fact]
         public void TogglesShowStoredFlagsAndSwitchesMuteMusicAndEffects()
         {
+            PlayerPrefs.SetInt("music", 0);
             PlayerPrefs.SetInt("soundEffect", 2);
             BuildSettings();
-            Assert.True(settings.musicOnBtn.isOn && !settings.musicOffBtn.isOn);
+            Assert.True(!settings.musicOnBtn.isOn && settings.musicOffBtn.isOn);
             Assert.True(settings.soundONBtn.isOn && !settings.soundOffBtn.isOn);
             Assert.Equal("Sound Effects", settings.soundEffectText.text);
             Assert.True(Touch());
 
+            settings.changeMusicVolume(1);
+            Assert.Equal((1f, 1), (music.volume, PlayerPrefs.GetInt("music", 0)));
             settings.changeMusicVolume(0);
-            Assert.Equal(0f, music.volume);
-            Assert.Equal(0, PlayerPrefs.GetInt("music", 1));
+            Assert.Equal((0f, 0), (music.volume, PlayerPrefs.GetInt("music", 1)));
             settings.changeSoundEffectVolume(0);
             Assert.Equal(0, PlayerPrefs.GetInt("soundEffect", 1));
             Frames(1);
@@ -123,6 +125,10 @@ namespace UnityMidi.Tests
             Frames(1);
             Assert.Equal(1, DataServicePlayer.getInstance().GetPlayer().gender);
             Assert.Equal("man", portrait.sprite.name);
+            gender.maleToggle.isOn = false;
+            gender.gameObject.SetActive(false);
+            gender.gameObject.SetActive(true);
+            Assert.True(gender.maleToggle.isOn && !gender.femaleToggle.isOn);
             gender.femaleBtnClick();
             Frames(1);
             Assert.Equal("woman", portrait.sprite.name);
@@ -147,7 +153,7 @@ namespace UnityMidi.Tests
         public void LevelsAndTheFirstRechargeFreeInstrumentsAndTheThirdTheme()
         {
             var pd = DataServicePlayer.getInstance();
-            pd.UpdateLevel(15);
+            pd.UpdateLevel(10);
             PlayerPrefs.SetInt("SoundInstrProgram", 7);
             var theme = Wire<SceneController>("Theme");
             theme.canvasGroup.interactable = false;
@@ -159,15 +165,20 @@ namespace UnityMidi.Tests
             root.SetActive(true);
             Frames(1);
             Assert.True(ins.electronicBtn.isOn && !ins.painoBtn.isOn && !ins.BassBtn.isOn);
-            Assert.Equal(new[] { false, true, true, false }, toggles.Select(t => t.interactable));
-            Assert.Equal(new[] { true, false, false, true }, locks.Select(t => t.enabled));
+            string Unlocked() => string.Concat(toggles.Zip(locks, (t, l) => t.interactable == l.enabled ? '?' : t.interactable ? '1' : '0'));
+            Assert.Equal("0100", Unlocked());
             Assert.True(!theme.canvasGroup.interactable && theme.mRechargeUnlockCoverText.enabled);
+
+            pd.UpdateLevel(15);
+            root.SetActive(false);
+            root.SetActive(true);
+            Assert.Equal("0110", Unlocked());
 
             pd.UpdateLevel(20);
             pd.UpdateFirstChargeStatus(true);
             root.SetActive(false);
             root.SetActive(true);
-            Assert.True(toggles.All(t => t.interactable) && !locks.Any(t => t.enabled));
+            Assert.Equal("1111", Unlocked());
             Assert.True(theme.canvasGroup.interactable && !theme.mRechargeUnlockCoverText.enabled);
             Assert.Equal(theme.spriteWoods, theme.toggle2Image.sprite);
         }

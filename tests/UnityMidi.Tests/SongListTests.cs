@@ -26,7 +26,6 @@ namespace UnityMidi.Tests
             var launch = new GameObject("Launch");
             launch.SetActive(false);
             launch.AddComponent<LauchManager>().initSongDB();
-            SoundPlayer.PlayedNotes.Clear();
         }
 
         static void Sql(string sql, params object[] args)

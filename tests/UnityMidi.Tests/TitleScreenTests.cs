@@ -21,17 +21,7 @@ namespace UnityMidi.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("firstLanguage", 0));
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("clickScreen"), launch.prompt.text);
             Assert.True(launch.prompt.text[0] > 0x3000, "a Japanese prompt");
-            Language("en_US.UTF-8");
-            var again = Object.Instantiate(launch.gameObject); // a second start
-            Frames(1);
-            Object.Destroy(again);
-            Assert.Equal("ja-JP", PlayerPrefs.GetString("LocalizationKey", ""));
-            var chapterOne = DataServiceSongs.getInstance().GetSongsByChapter(0);
-            Assert.Equal(3, chapterOne.Count);
-            Assert.False(DataServiceSongs.getInstance().GetSongByName("Canon in D - Pachelbel").Unlock);
-            for (int c = 1; c < 10; c++) Assert.Single(DataServiceSongs.getInstance().GetSongsByChapter(c));
-
-            imageEvent.startButtonClick();
+            imageEvent.startButtonClick(); // a first tap, before 5.5 s
             Frames(1);
             Assert.True(camera.GetComponent<Animator>() == null);
             Assert.True(launch.titleText.GetComponent<Animator>() == null);
@@ -47,6 +37,20 @@ namespace UnityMidi.Tests
             }
             Assert.Equal(0.1f, low, 3);
             Assert.Equal(1f, high, 3);
+
+            Language("en_US.UTF-8");
+            Object.Instantiate(launch); // a second start, left untapped
+            Object.DestroyImmediate(launch);
+            imageEvent.switchScene = false;
+            Frames(1);
+            Assert.Equal("ja-JP", PlayerPrefs.GetString("LocalizationKey", ""));
+            Assert.Equal(3, DataServiceSongs.getInstance().GetSongsByChapter(0).Count);
+            Assert.False(DataServiceSongs.getInstance().GetSongByName("Canon in D - Pachelbel").Unlock);
+            for (int c = 1; c < 10; c++) Assert.Single(DataServiceSongs.getInstance().GetSongsByChapter(c));
+            Seconds(5.4f);
+            Assert.False(imageEvent.switchScene || launch.prompt.color.a > 0);
+            Seconds(0.2f);
+            Assert.True(imageEvent.switchScene && launch.prompt.color.a > 0);
 
             string loaded = null;
             System.Action<Scene, LoadSceneMode> onLoaded = (s, m) => loaded = s.name;

@@ -38,7 +38,7 @@ namespace UnityMidi.Tests
         {
             StartServer();
             NetworkInterfaceManager.getInstance().GuestRegister(context, this);
-            Until(() => Me.uid != 0);
+            Until(() => !string.IsNullOrEmpty(Me.imei));
         }
 
         public virtual void responseData(int status, Player player) => DataServicePlayer.getInstance().UpdatePlayer(player);

@@ -47,7 +47,7 @@ namespace UnityMidi.Tests
             Assert.False(Prompted());
             DataServicePlayer.getInstance().UpdateFirstChargeStatus(false);
             Assert.True(Prompted());
-            screens.CloseDialog(fader.mIAPPromptDialog);
+            screen.CloseDialog(fader.mIAPPromptDialog);
             Assert.False(Prompted());
         }
     }

@@ -13,7 +13,7 @@ namespace UnityMidi.Tests
             var dialog = BuildDialog();
             GameObject personal = Child("Personal");
             personal.SetActive(false);
-            var button = Wire(Add<FacebookBtn>("FacebookBtn", personal));
+            var button = Wire<FacebookBtn>("FacebookBtn", personal);
             root.SetActive(true);
             screen.OpenDialog(dialog.mLoginDialogAnima);
             FB.TestUser = new FB.User("42", "Ann", "female", "http://pic.example/ann.png");
@@ -52,9 +52,9 @@ namespace UnityMidi.Tests
             StartServer();
             Server("regist?type=imei");
             Server("regist?type=imei");
-            BuildScreen();
-            var bind = Wire(Add<LoginSNSBindController>("Bind"));
-            var button = Wire(Add<FacebookBtn>("FacebookBtn"));
+            Wire(Screens());
+            var bind = Wire<LoginSNSBindController>("Bind");
+            var button = Wire<FacebookBtn>("FacebookBtn");
             root.SetActive(true);
             Frames(1);
             Assert.True(button.fbBtn.interactable);

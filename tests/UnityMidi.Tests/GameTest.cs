@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Reflection;
 using System.Threading;
+using SQLite;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -22,6 +26,8 @@ namespace UnityMidi.Tests
         readonly string lang = Environment.GetEnvironmentVariable("LANG");
         readonly string home = Path.Combine(Path.GetTempPath(), "unitymidi-" + Guid.NewGuid().ToString("N"));
         protected readonly GameObject root;
+        protected ScreenManager screen;
+        protected GameObject prefabs;
         Microsoft.AspNetCore.Builder.WebApplication server;
 
         protected GameTest()
@@ -63,6 +69,69 @@ namespace UnityMidi.Tests
             var go = new GameObject(name);
             go.transform.SetParent((parent ?? root).transform, false);
             return go;
+        }
+
+        /// <summary>An object under the scene's inactive Prefabs holder.</summary>
+        protected GameObject Prefab(string name)
+        {
+            if (prefabs == null)
+            {
+                prefabs = Child("Prefabs");
+                prefabs.SetActive(false);
+            }
+            return Child(name, prefabs);
+        }
+
+        /// <summary>The event system and the ScreenManager with its foreground, toast and progress bar (foreground and toast under canvas).</summary>
+        protected ScreenManager Screens(GameObject canvas = null)
+        {
+            Add<EventSystem>("EventSystem");
+            screen = Add<ScreenManager>("ScreenManager");
+            screen.mForeground = Child("Foreground", canvas).transform;
+            screen.mToast = Add<Animator>("Toast", canvas);
+            screen.mToastMessage = Add<Text>("Message", screen.mToast.gameObject);
+            screen.mProgressBarParent = Child("Bars").transform;
+            screen.mProgressBarPrefb = Prefab("Bar");
+            return screen;
+        }
+
+        // Each empty engine-typed field gets a child object (a button with its label); a ScreenManager field the screen.
+        protected T Wire<T>(T c) where T : Component
+        {
+            foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (f.GetValue(c) != null) continue;
+                if (f.FieldType == typeof(ScreenManager)) f.SetValue(c, screen);
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType.Namespace?.StartsWith("UnityEngine") == true)
+                {
+                    GameObject go = Child(f.Name, c.gameObject);
+                    if (f.FieldType == typeof(Button)) Add<Text>("Label", go);
+                    f.SetValue(c, go.GetComponent(f.FieldType) ?? go.AddComponent(f.FieldType));
+                }
+            }
+            return c;
+        }
+
+        protected T Wire<T>(string name, GameObject parent = null) where T : Component => Wire(Add<T>(name, parent));
+
+        protected static bool Open(Animator a) => a.gameObject.activeSelf && a.GetBool("Open");
+
+        // The player row as the database holds it.
+        protected static Player Stored()
+        {
+            using var db = new SQLiteConnection(Application.temporaryCachePath + "/PlayerTable.db");
+            return db.Table<Player>().First();
+        }
+
+        // A request of the test's own to the server stand-in: GET without form fields, else POST.
+        protected static string Server(string path, params string[] form)
+        {
+            using var client = new HttpClient();
+            string url = "http://127.0.0.1:3001/" + path;
+            if (form.Length == 0) return client.GetStringAsync(url).Result;
+            var fields = new Dictionary<string, string>();
+            for (int i = 0; i < form.Length; i += 2) fields[form[i]] = form[i + 1];
+            return client.PostAsync(url, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
         }
 
         protected void Frames(int count, float dt = 1 / 60f)

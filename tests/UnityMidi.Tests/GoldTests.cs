@@ -17,16 +17,16 @@ namespace UnityMidi.Tests
         {
             StartServer();
             Server("regist?type=imei");
-            BuildScreen();
+            Wire(Screens());
             Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
             var menu = Add<MainMenuController>("MainMenu");
             menu.Canvas = Child("Canvas");
             menu.midiPlayer = Child("MidiPlayer");
-            menu.particleCanvas = Child("ParticleCanvas", prefabs);
+            menu.particleCanvas = Prefab("ParticleCanvas");
             menu.particleCanvas.AddComponent<Canvas>();
             Wire(menu);
-            var android = Wire(Add<AndroidLoginController>("AndroidLogin"));
-            var info = Wire(Add<PlayerInfoController>("PlayerInfo"));
+            var android = Wire<AndroidLoginController>("AndroidLogin");
+            var info = Wire<PlayerInfoController>("PlayerInfo");
             root.SetActive(true);
             Frames(1);
 

@@ -24,9 +24,7 @@ namespace UnityMidi.Tests
             var scroll = Add<PickerScrollRect>("Scroll");
             songs = scroll.content = Add<RectTransform>("Content", scroll.gameObject);
             list.layoutGroup = songs.gameObject.AddComponent<PickerLayoutGroup>();
-            var prefabs = Child("Prefabs");
-            prefabs.SetActive(false);
-            var item = Wire<SongListItemView>("Item", prefabs);
+            var item = Wire(Prefab("Item").AddComponent<SongListItemView>());
             item.gameObject.AddComponent<RectTransform>();
             item.gameObject.AddComponent<PickerItem>();
             var hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;

@@ -1,50 +1,15 @@
 using System;
-using System.Collections.Generic;
-using System.Net.Http;
-using System.Reflection;
-using SQLite;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace UnityMidi.Tests
 {
-    /// <summary>The screen manager with its toast, and components whose UI fields get objects of their own.</summary>
+    /// <summary>The login dialog on the screen manager, and its toasts.</summary>
     public abstract class AccountTest : GameTest
     {
-        protected ScreenManager screen;
-        protected GameObject prefabs;
-
-        protected void BuildScreen()
-        {
-            Add<EventSystem>("EventSystem");
-            screen = Wire(Add<ScreenManager>("ScreenManager"));
-            prefabs = Child("Prefabs");
-            prefabs.SetActive(false);
-            screen.mProgressBarPrefb = Child("ProgressBar", prefabs);
-        }
-
-        // Each empty engine-typed field gets a child object (a button with its label); a ScreenManager field the screen.
-        protected T Wire<T>(T c) where T : Component
-        {
-            foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(c) != null) continue;
-                if (f.FieldType == typeof(ScreenManager)) f.SetValue(c, screen);
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace?.StartsWith("UnityEngine") == true)
-                {
-                    GameObject go = Child(f.Name, c.gameObject);
-                    if (f.FieldType == typeof(Button)) Add<Text>("Label", go);
-                    f.SetValue(c, go.GetComponent(f.FieldType) ?? go.AddComponent(f.FieldType));
-                }
-            }
-            return c;
-        }
-
         protected LoginDialogController BuildDialog()
         {
-            BuildScreen();
+            Wire(Screens());
             var dialog = Add<LoginDialogController>("LoginDialog");
             dialog.mLoginDialogAnima = dialog.mLoginDialog = dialog.gameObject.AddComponent<Animator>();
             return Wire(dialog);
@@ -62,24 +27,6 @@ namespace UnityMidi.Tests
             Assert.False(string.IsNullOrEmpty(Text(key)));
             Until(() => Toast == Text(key));
         }
-
-        // The player row as the database holds it.
-        protected static Player Stored()
-        {
-            using var db = new SQLiteConnection(Application.temporaryCachePath + "/PlayerTable.db");
-            return db.Table<Player>().First();
-        }
-
-        // A request of the test's own to the server stand-in: GET without form fields, else POST.
-        protected static string Server(string path, params string[] form)
-        {
-            using var client = new HttpClient();
-            string url = "http://127.0.0.1:3001/" + path;
-            if (form.Length == 0) return client.GetStringAsync(url).Result;
-            var fields = new Dictionary<string, string>();
-            for (int i = 0; i < form.Length; i += 2) fields[form[i]] = form[i + 1];
-            return client.PostAsync(url, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
-        }
     }
 
     public class LoginTests : AccountTest
@@ -91,7 +38,7 @@ namespace UnityMidi.Tests
         {
             StartServer();
             var dialog = BuildDialog();
-            var info = Wire(Add<PlayerInfoController>("PlayerInfo"));
+            var info = Wire<PlayerInfoController>("PlayerInfo");
             root.SetActive(true);
             new LauchManager().initSongDB();
             screen.OpenDialog(dialog.mLoginDialogAnima);

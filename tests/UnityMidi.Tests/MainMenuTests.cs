@@ -1,4 +1,3 @@
-using System.Net.Http;
 using SoundPlugin;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,7 +18,7 @@ namespace UnityMidi.Tests
             camera = Add<Camera>("Main Camera");
             camera.gameObject.tag = "MainCamera";
             menu = Add<MainMenuController>("MainMenu");
-            menu.mScreenManager = screens;
+            menu.mScreenManager = screen;
             menu.Canvas = Child("MenuCanvas");
             group = menu.Canvas.AddComponent<CanvasGroup>();
             music = menu.Canvas.AddComponent<AudioSource>();
@@ -29,7 +28,7 @@ namespace UnityMidi.Tests
             menu.m_blackScreenCover = Add<Image>("Cover");
             menu.m_blackScreenCover.gameObject.SetActive(false);
             menu.midiPlayer = Child("MidiPlayer");
-            menu.midiPlayer.AddComponent<IndependentMidiPlayer>().mScreenManager = screens;
+            menu.midiPlayer.AddComponent<IndependentMidiPlayer>().mScreenManager = screen;
             menu.particleCanvas = Add<Canvas>("Particles", prefabs).gameObject;
             menu.particleCanvas.tag = "Particle";
             root.SetActive(true);
@@ -39,7 +38,7 @@ namespace UnityMidi.Tests
         public void ScreensStartDialogAndPlayingRoundTripRestartsPreviewAndRefreshesGold()
         {
             StartServer();
-            new HttpClient().GetStringAsync("http://127.0.0.1:3001/regist?type=imei").Wait(); // uid 1
+            Server("regist?type=imei"); // uid 1
             DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 1 });
             PlayerPrefs.SetString("previewSong", "Ode to Joy - Beethoven");
             Build();

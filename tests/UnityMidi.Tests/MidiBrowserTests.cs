@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,7 +13,6 @@ namespace UnityMidi.Tests
         readonly string storage = Environment.GetEnvironmentVariable("EXTERNAL_STORAGE");
         protected readonly string sd = Path.Combine(Path.GetTempPath(), "sdcard-" + Guid.NewGuid().ToString("N"));
         protected MIdiManager midi;
-        protected ScreenManager screens;
         protected MainMenuController menu;
 
         protected MidiScreenTest()
@@ -25,16 +23,11 @@ namespace UnityMidi.Tests
 
         protected void BuildMidiScreen()
         {
-            Add<EventSystem>("EventSystem");
-            screens = Add<ScreenManager>("ScreenManager");
-            screens.mToast = Add<Animator>("Toast");
-            screens.mToastMessage = Add<Text>("ToastText");
+            Screens();
             menu = Add<MainMenuController>("MainMenu");
-            menu.mScreenManager = screens;
+            menu.mScreenManager = screen;
             menu.Canvas = Child("Canvas");
             menu.mStartDialog = Add<Animator>("StartDialog");
-            var prefabs = Child("Prefabs");
-            prefabs.SetActive(false);
             midi = Add<MIdiManager>("MIdiManager");
             var mb = Add<MidiButton>("MidiButton", prefabs);
             (midi.midiButton, mb.componentButton, mb.nameText) = (mb.gameObject, mb.gameObject.AddComponent<Button>(), Add<Text>("Text", mb.gameObject));
@@ -44,7 +37,7 @@ namespace UnityMidi.Tests
             midi.mContentPanel = Child("Content").transform;
             midi.printText = Add<Text>("Path");
             midi.mMainMenuController = menu;
-            midi.mScreenManager = screens;
+            midi.mScreenManager = screen;
             midi.Midi = Child("Midi");
             root.SetActive(true);
             Frames(1);
@@ -74,7 +67,7 @@ namespace UnityMidi.Tests
             BuildMidiScreen();
             Assert.Equal("Classics,Pop,Top.mid", Listing());
             Assert.Equal(sd, midi.printText.text);
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("midiReminderAndroid"), screens.mToastMessage.text);
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("midiReminderAndroid"), screen.mToastMessage.text);
 
             Click("Classics");
             Frames(1);
@@ -85,7 +78,7 @@ namespace UnityMidi.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("readFromMidi", 0));
             Assert.Equal(Path.Combine(classics, "Canon.mid"), PlayerPrefs.GetString("androidPath", ""));
             Assert.Equal(classics, PlayerPrefs.GetString("androidSubPath", ""));
-            Assert.True(menu.mStartDialog.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+            Assert.True(Open(menu.mStartDialog));
 
             for (int i = 0; i < 2; i++)
             {

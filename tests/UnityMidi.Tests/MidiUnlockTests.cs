@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net.Http;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
@@ -9,20 +8,12 @@ namespace UnityMidi.Tests
 {
     public class MidiUnlockTests : MidiScreenTest
     {
-        static string Server(string path) => new HttpClient().GetStringAsync("http://127.0.0.1:3001/" + path).Result;
-
         // A new server account (1000 gold) as the local player.
         static int Guest(int level)
         {
             int uid = JsonDocument.Parse(Server("regist?type=imei")).RootElement.GetProperty("uid").GetInt32();
             DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = uid, level = level, coinsCount = 1000 });
             return uid;
-        }
-
-        static Player Stored()
-        {
-            using var db = new SQLite.SQLiteConnection(Path.Combine(Application.temporaryCachePath, "PlayerTable.db"));
-            return db.Table<Player>().First();
         }
 
         [Fact]
@@ -34,7 +25,7 @@ namespace UnityMidi.Tests
             BuildMidiScreen();
             var dialog = midi.Midi.GetComponentInChildren<UnlockMidi>();
             Assert.True(dialog != null);
-            Assert.Same(screens, dialog.mScreenManager);
+            Assert.Same(screen, dialog.mScreenManager);
 
             login.TestUnlockMidiByGold();
             Until(() => Stored().midiUnlock);

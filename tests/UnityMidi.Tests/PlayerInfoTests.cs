@@ -31,8 +31,6 @@ namespace UnityMidi.Tests
             Assert.Equal(coins, info.mPlayerGolden.text);
         }
 
-        static bool Open(Animator a) => a.gameObject.activeSelf && a.GetCurrentAnimatorStateInfo(0).IsName("Open");
-
         [Fact]
         public void ShowsThePlayerTheInfoButtonOpensPanelOrLoginAndLogoutResetsEverything()
         {

@@ -1,6 +1,5 @@
 using SmartLocalization;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
@@ -8,30 +7,11 @@ using UText = UnityEngine.UI.Text;
 
 namespace UnityMidi.Tests
 {
-    // Scenes with a ScreenManager and a player on the server stand-in.
+    // Scenes with a player on the server stand-in.
     public abstract class PlayerSceneTest : GameTest, LoginResponseCallBack
     {
-        protected ScreenManager screen;
-
         protected static Player Me => DataServicePlayer.getInstance().GetPlayer();
         protected static string L(string key) => LanguageManager.Instance.GetTextValue(key);
-
-        protected GameObject Prefab(string name)
-        {
-            var holder = Child("Prefabs");
-            holder.SetActive(false);
-            return Child(name, holder);
-        }
-
-        protected void Screen()
-        {
-            Add<EventSystem>("EventSystem");
-            screen = Add<ScreenManager>("ScreenManager");
-            screen.mToast = Add<Animator>("Toast");
-            screen.mToastMessage = Add<UText>("ToastText", screen.mToast.gameObject);
-            screen.mProgressBarParent = Child("Bars").transform;
-            screen.mProgressBarPrefb = Prefab("Bar");
-        }
 
         // A guest account, kept as LoginDialogController keeps it.
         protected void Guest(MonoBehaviour context)
@@ -51,7 +31,7 @@ namespace UnityMidi.Tests
 
         void BuildShop(GameObject page = null)
         {
-            Screen();
+            Screens();
             iap = Add<IAPController>("IAP", page);
             iap.mScreenManager = screen;
             iap.mVerifyBtn = Add<Button>("Verify");

@@ -91,7 +91,7 @@ namespace UnityMidi.Tests
         [Fact]
         public void LoginControllerTestHooksGoToTheServerAndBack()
         {
-            Screen();
+            Screens();
             var login = Add<LoginController>("Login");
             login.mScreenManager = screen;
             login.mLoginDialogAnima = Add<Animator>("LoginDialog");

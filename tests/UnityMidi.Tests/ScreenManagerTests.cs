@@ -1,7 +1,5 @@
 using SmartLocalization;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace UnityMidi.Tests
@@ -9,15 +7,11 @@ namespace UnityMidi.Tests
     // The main menu's panels, picker cross-fade and screen manager, joined as the scene joins them.
     public abstract class MenuScene : GameTest
     {
-        protected ScreenManager screens;
         protected CanvasGroupManager fader;
         protected Animator chapter, settings, dialog, flower;
         protected CanvasGroup picker;
-        protected GameObject prefabs;
 
         protected static bool On(Component c) => c.gameObject.activeSelf;
-
-        protected static bool Open(Animator a) => On(a) && a.GetBool("Open");
 
         protected Animator Panel(string name, GameObject parent)
         {
@@ -28,28 +22,21 @@ namespace UnityMidi.Tests
 
         protected void BuildMenu()
         {
-            Add<EventSystem>("EventSystem");
-            screens = Add<ScreenManager>("ScreenManager");
-            // mainMenuController is left unwired on purpose: an armed second Back calls ExitGame, which kills the process.
-            fader = screens.gameObject.AddComponent<CanvasGroupManager>();
             var canvas = Child("Canvas");
-            screens.mForeground = fader.mForeground = Child("Foreground", canvas).transform;
-            screens.initiallyOpen = chapter = Add<Animator>("Chapter", canvas);
+            Screens(canvas).mToast.gameObject.SetActive(false);
+            // mainMenuController is left unwired on purpose: an armed second Back calls ExitGame, which kills the process.
+            fader = screen.gameObject.AddComponent<CanvasGroupManager>();
+            fader.mForeground = screen.mForeground;
+            screen.initiallyOpen = chapter = Add<Animator>("Chapter", canvas);
             chapter.SetBool("Open", true);
             fader.chapter = chapter.gameObject;
             chapter.gameObject.AddComponent<CanvasGroup>();
             picker = Add<CanvasGroup>("SongPicker", canvas);
             picker.alpha = 0;
-            screens.SongPicker = fader.songPicker = picker.gameObject;
+            screen.SongPicker = fader.songPicker = picker.gameObject;
             picker.gameObject.SetActive(false);
             settings = Panel("Settings", canvas);
             dialog = Panel("Dialog", canvas);
-            screens.mToast = Panel("Toast", canvas);
-            screens.mToastMessage = Add<Text>("Message", screens.mToast.gameObject);
-            screens.mProgressBarParent = Child("Bars").transform;
-            prefabs = Child("Prefabs");
-            prefabs.SetActive(false);
-            screens.mProgressBarPrefb = Child("Bar", prefabs);
             fader.chapterForeground = Child("ChapterForeground").transform;
             fader.flower = Add<Flower>("Flower");
             flower = fader.flower.anim = fader.flower.gameObject.AddComponent<Animator>();
@@ -70,27 +57,27 @@ namespace UnityMidi.Tests
         {
             BuildMenu();
             root.SetActive(true);
-            screens.OpenPanel(settings);
+            screen.OpenPanel(settings);
             Assert.True(Open(settings) && On(chapter) && !chapter.GetBool("Open"));
             Frames(1);
             Assert.False(On(chapter));
-            screens.OpenPanel(settings); // already open: nothing happens
+            screen.OpenPanel(settings); // already open: nothing happens
             Frames(1);
             Assert.True(Open(settings));
 
-            screens.ShowToast("hello");
-            Assert.Equal("hello", screens.mToastMessage.text);
+            screen.ShowToast("hello");
+            Assert.Equal("hello", screen.mToastMessage.text);
             Seconds(2.9f);
-            Assert.True(On(screens.mToast) && screens.mToast.GetBool("Show"));
+            Assert.True(On(screen.mToast) && screen.mToast.GetBool("Show"));
             Seconds(0.6f);
-            Assert.False(On(screens.mToast));
+            Assert.False(On(screen.mToast));
 
-            screens.ShowProgressBar();
-            screens.ShowProgressBar();
-            Assert.Equal(1, screens.mProgressBarParent.childCount);
-            screens.DismissProgressBar();
+            screen.ShowProgressBar();
+            screen.ShowProgressBar();
+            Assert.Equal(1, screen.mProgressBarParent.childCount);
+            screen.DismissProgressBar();
             Frames(1);
-            Assert.Equal(0, screens.mProgressBarParent.childCount);
+            Assert.Equal(0, screen.mProgressBarParent.childCount);
         }
 
         [Fact]
@@ -99,7 +86,7 @@ namespace UnityMidi.Tests
             PlayerPrefs.SetInt("whetherShowIAP", 1);
             BuildMenu(); // no MainMenuController: an armed exit fails on it instead of ending the process
             root.SetActive(true);
-            screens.OpenDialog(dialog);
+            screen.OpenDialog(dialog);
             Assert.True(Open(dialog));
             CanvasGroupManager.InputLock = true;
             Back();
@@ -120,7 +107,7 @@ namespace UnityMidi.Tests
             Seconds(1);
             Assert.False(On(picker));
 
-            screens.OpenPanel(settings);
+            screen.OpenPanel(settings);
             Frames(1);
             Back();
             Assert.True(Open(chapter));
@@ -129,14 +116,14 @@ namespace UnityMidi.Tests
 
             string exit = LanguageManager.Instance.GetTextValue("exitGame");
             Back();
-            Assert.Equal(exit, screens.mToastMessage.text);
-            screens.mToastMessage.text = "";
+            Assert.Equal(exit, screen.mToastMessage.text);
+            screen.mToastMessage.text = "";
             Seconds(2.5f);
             Back(); // armed: goes to the exit, not the toast
-            Assert.Equal("", screens.mToastMessage.text);
+            Assert.Equal("", screen.mToastMessage.text);
             Seconds(1);
             Back();
-            Assert.Equal(exit, screens.mToastMessage.text);
+            Assert.Equal(exit, screen.mToastMessage.text);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -9,37 +8,12 @@ namespace UnityMidi.Tests
     /// <summary>Builds the settings panel's parts as the main-menu scene joins them.</summary>
     public abstract class SettingsScene : GameTest
     {
-        /// <summary>A component whose empty UI fields get objects of their own.</summary>
-        protected T Wire<T>(string name, GameObject parent = null) where T : Component
-        {
-            var c = Add<T>(name, parent);
-            foreach (var f in typeof(T).GetFields())
-            {
-                var t = f.FieldType;
-                if (f.GetValue(c) == null && !t.IsAbstract && (t.Namespace == "UnityEngine.UI" || t == typeof(CanvasGroup) || t == typeof(RectTransform)))
-                    f.SetValue(c, Child(f.Name, c.gameObject).AddComponent(t));
-            }
-            return c;
-        }
-
         protected MainMenuController Menu()
         {
             var menu = Add<MainMenuController>("MainMenu");
             menu.Canvas = Child("Canvas");
             menu.Canvas.AddComponent<AudioSource>();
             return menu;
-        }
-
-        protected ScreenManager Screens()
-        {
-            var screens = Add<ScreenManager>("ScreenManager");
-            screens.mForeground = Child("Foreground").transform;
-            screens.mProgressBarParent = screens.transform;
-            var prefabs = Child("Prefabs");
-            prefabs.SetActive(false);
-            screens.mProgressBarPrefb = Child("Busy", prefabs);
-            Add<EventSystem>("EventSystem");
-            return screens;
         }
 
         protected AudioManager Sounds()

@@ -1,13 +1,11 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Text.Json;
 using Picker;
 using SoundPlugin;
 using SQLite;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -40,17 +38,10 @@ namespace UnityMidi.Tests
 
         void Build()
         {
-            Add<EventSystem>("EventSystem");
             var main = Add<MainMenuController>("MainMenu");
             main.Canvas = Add<AudioSource>("Canvas").gameObject;
-            var screen = Add<ScreenManager>("Screen");
-            screen.mForeground = Child("Foreground").transform;
-            screen.mToast = Add<Animator>("Toast");
-            toast = screen.mToastMessage = Add<Text>("ToastText");
-            bars = screen.mProgressBarParent = Child("Bars").transform;
-            var prefabs = Child("Prefabs");
-            prefabs.SetActive(false);
-            screen.mProgressBarPrefb = Child("Bar", prefabs);
+            Screens();
+            (toast, bars) = (screen.mToastMessage, screen.mProgressBarParent);
             var groups = screen.gameObject.AddComponent<CanvasGroupManager>();
             groups.chapter = Add<CanvasGroup>("Chapter").gameObject;
             var songPicker = groups.songPicker = Add<CanvasGroup>("SongPicker").gameObject;
@@ -91,7 +82,6 @@ namespace UnityMidi.Tests
 
         SongListItemView Item(int i) => content.GetChild(i).GetComponent<SongListItemView>();
         bool Locked(int i) => Item(i).lockImage.gameObject.activeSelf;
-        static bool Open(Animator a) => a.GetCurrentAnimatorStateInfo(0).IsName("Open");
         static bool Unlocked(string song) => DataServiceSongs.getInstance().GetSongByName(song).Unlock;
         static string T(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
         int[] Stars => new[] { picker.stars.easyStars, picker.stars.normalStars, picker.stars.hardStars }.Select(r => r.Count(s => s.activeSelf)).ToArray();
@@ -110,11 +100,9 @@ namespace UnityMidi.Tests
             return toast.text;
         }
 
-        static string Get(string path) => new HttpClient().GetStringAsync("http://127.0.0.1:3001/" + path).Result;
-
         static void Login(int localGold)
         {
-            var a = JsonDocument.Parse(Get("regist?type=imei")).RootElement;
+            var a = JsonDocument.Parse(Server("regist?type=imei")).RootElement;
             DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = a.GetProperty("uid").GetInt32(), token = a.GetProperty("token").GetString(), coinsCount = localGold });
         }
 
@@ -169,7 +157,7 @@ namespace UnityMidi.Tests
 
             Assert.Equal(T("buySuccess"), Toast(dialog.mBuyButton.onClick.Invoke));
             Frames(1);
-            Assert.True(Unlocked(Canon) && !Locked(2) && !Open(picker.mUnlockDialog));
+            Assert.True(Unlocked(Canon) && !Locked(2) && !picker.mUnlockDialog.GetBool("Open"));
             Assert.Equal(700, DataServicePlayer.getInstance().GetPlayer().coinsCount);
             Assert.True(PlayerInfoController.sRefreshDisplay);
         }
@@ -186,7 +174,7 @@ namespace UnityMidi.Tests
 
             Click(1);
             Until(() => !Locked(1));
-            Assert.True(Unlocked(Twinkle) && !Open(picker.mUnlockDialog));
+            Assert.True(Unlocked(Twinkle) && !picker.mUnlockDialog.GetBool("Open"));
 
             picker.ScrollToItem(0);
             Assert.Equal(T("song_aleady_unlock"), Toast(picker.unlockButtonClick));
@@ -194,7 +182,7 @@ namespace UnityMidi.Tests
 
             Assert.Equal(T("songNotExist"), Toast(() => Click(3)));
 
-            Get("gold/donotcallthisConsumeGold?gold_num=1000&uid=" + DataServicePlayer.getInstance().GetPlayer().uid);
+            Server("gold/donotcallthisConsumeGold?gold_num=1000&uid=" + DataServicePlayer.getInstance().GetPlayer().uid);
             picker.ScrollToItem(2);
             Assert.Equal(T("goldNotEnough"), Toast(picker.unlockButtonClick));
             Assert.False(Unlocked(Canon));

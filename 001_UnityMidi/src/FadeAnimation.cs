@@ -11,17 +11,7 @@ public class FadeAnimation : MonoBehaviour
 
 	public IEnumerator FadeIn()
 	{
-		Image image = GetComponent<Image>();
-		Color color = image.color;
-		float start = color.a;
-		float elapsed = 0;
-		while (elapsed < FADE_TIME)
-		{
-			yield return null;
-			elapsed += Time.deltaTime;
-			color.a = Mathf.Lerp(start, 1f, elapsed / FADE_TIME);
-			image.color = color;
-		}
+		return FadeSprite.Fade(GetComponent<Image>(), 1f, FADE_TIME);
 	}
 
 	public void FadeOutImmediately()

@@ -11,25 +11,25 @@ public class FadeSprite : MonoBehaviour
 
 	public IEnumerator FadeIn()
 	{
-		return fadeTo(1f);
+		return Fade(GetComponent<Image>(), 1f, FADE_TIME);
 	}
 
 	public IEnumerator FadeOut()
 	{
-		return fadeTo(0f);
+		return Fade(GetComponent<Image>(), 0f, FADE_TIME);
 	}
 
-	private IEnumerator fadeTo(float target)
+	// Moves the image's alpha from where it is to target over time seconds of game time.
+	public static IEnumerator Fade(Image image, float target, float time)
 	{
-		Image image = GetComponent<Image>();
 		Color color = image.color;
 		float start = color.a;
 		float elapsed = 0;
-		while (elapsed < FADE_TIME)
+		while (elapsed < time)
 		{
 			yield return null;
 			elapsed += Time.deltaTime;
-			color.a = Mathf.Lerp(start, target, elapsed / FADE_TIME);
+			color.a = Mathf.Lerp(start, target, elapsed / time);
 			image.color = color;
 		}
 	}

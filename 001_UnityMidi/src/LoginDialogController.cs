@@ -194,6 +194,7 @@ public class LoginDialogController : LoginController {
 			Debug.Log("------------------------------------");
 			mScreenManager.ShowToast(languageManger.GetTextValue("loginSuccess"));
 			PlayerInfoController.sRefreshDisplay = true;
+			FacebookBtn.refreshFb = true;
 			requestUnlockSongs(player);
 			break;
 		case 120:

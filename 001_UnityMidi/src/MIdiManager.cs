@@ -175,8 +175,7 @@ public class MIdiManager : MonoBehaviour {
 	}
 
 	public void midiButtonClick (Text text) {
-		// Every ".mid" in the file name is removed, not only the extension.
-		string result = text.text.Replace (".mid", string.Empty);
+		string result = Path.GetFileNameWithoutExtension (text.text);
 		PlayerPrefs.SetString ("targetSong", result);
 		PlayerPrefs.SetInt ("readFromMidi", 1);
 
@@ -248,8 +247,6 @@ public class MIdiManager : MonoBehaviour {
 			itemList.Add (newItem);
 		}
 
-		// This overwrites the path just shown with the folder count.
-		printText.text = itemList.Count.ToString ();
 		this.initMidScroll (subPath);
 
 		this.addButton ();

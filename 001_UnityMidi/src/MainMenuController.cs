@@ -169,6 +169,7 @@ public class MainMenuController : MonoBehaviour, GoldOperationCallBack {
 
 	public void SwitchFromPlayingToMainMenu()
 	{
+		CanvasGroupManager.playing = false;
 		Application.targetFrameRate = 60;
 		Scene scene = SceneManager.GetSceneByName("NoraMainMenu");
 		SceneManager.SetActiveScene(scene);
@@ -227,6 +228,7 @@ public class MainMenuController : MonoBehaviour, GoldOperationCallBack {
     
     public void SwitchFromPlayingToMidi()
     {
+        CanvasGroupManager.playing = false;
         Application.targetFrameRate = 60;
         Scene scene = SceneManager.GetSceneByName("NoraMainMenu");
         SceneManager.SetActiveScene(scene);

@@ -1,9 +1,37 @@
 using UnityEngine;
+using SmartLocalization;
 
 /// <summary>
-/// The MIDI unlock dialog, which MIdiManager makes and hands its ScreenManager.
+/// The MIDI unlock dialog, which MIdiManager makes and hands its ScreenManager. Its unlock button
+/// buys the MIDI-file function with gold.
 /// </summary>
-public class UnlockMidi : MonoBehaviour
+public class UnlockMidi : MonoBehaviour, BuyOperationCallBack
 {
 	public ScreenManager mScreenManager;
+
+	public void OnUnlockBtnClick()
+	{
+		mScreenManager.ShowProgressBar();
+		ProductsHelper.getInstance().UnlockMIDI(this, this);
+	}
+
+	public void buyResponseData(int status, string productName, int leftGold, bool result)
+	{
+		mScreenManager.DismissProgressBar();
+		ProductsHelper.getInstance().buyResponseData(status, productName, leftGold, result);
+
+		LanguageManager languageManger = LanguageManager.Instance;
+		switch (status) {
+		case 200:
+			mScreenManager.ShowToast(languageManger.GetTextValue("buySuccess"));
+			Destroy(gameObject);
+			break;
+		case 140:
+			mScreenManager.ShowToast(languageManger.GetTextValue("goldNotEnough"));
+			break;
+		default:
+			mScreenManager.ShowToast(languageManger.GetTextValue("networkError"));
+			break;
+		}
+	}
 }

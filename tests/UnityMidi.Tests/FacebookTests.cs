@@ -7,21 +7,27 @@ namespace UnityMidi.Tests
     public class FacebookTests : AccountTest
     {
         [Fact]
-        public void FacebookLoginStoresAnFbPlayerAndGreysTheButton()
+        public void AfterALogoutFacebookLoginStoresAnFbPlayerAndGreysTheButton()
         {
             StartServer();
             var dialog = BuildDialog();
-            GameObject personal = Child("Personal");
-            personal.SetActive(false);
-            var button = Wire<FacebookBtn>("FacebookBtn", personal);
+            var button = Wire<FacebookBtn>("FacebookBtn");
+            var info = Wire<PlayerInfoController>("PlayerInfo");
+            info.androidLoginController = Add<AndroidLoginController>("Login");
+            info.androidLoginController.mScreenManager = screen;
+            info.androidLoginController.mLoginDialogAnima = dialog.mLoginDialogAnima;
+            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 9, userName = "Bo", loginType = "fb", token = "t" });
             root.SetActive(true);
-            screen.OpenDialog(dialog.mLoginDialogAnima);
+            Frames(1);
+            Assert.False(button.fbBtn.interactable);
+            info.Logout();
+            Seconds(0.5f);
+            Assert.True(button.fbBtn.interactable && Open(dialog.mLoginDialogAnima));
             FB.TestUser = new FB.User("42", "Ann", "female", "http://pic.example/ann.png");
             Expect("loginSuccess", dialog.OnFacebookBtnClick);
             Player p = Stored();
             Assert.Equal((1, "fb", "fb42", "Ann", 0, "http://pic.example/ann.png"), (p.uid, p.loginType, p.fbid, p.userName, p.gender, p.avatarUrl));
             Assert.NotEmpty(p.token);
-            personal.SetActive(true);
             Frames(1);
             Assert.False(button.fbBtn.interactable);
             Assert.Equal(Color.gray, button.fbImage.color);

@@ -60,6 +60,9 @@ namespace UnityMidi.Tests
             GoldCoinByStar.mNeedReloadGoldData = true;
             menu.SwitchFromPlayingToMainMenu();
             Assert.True(group.alpha == 1 && group.interactable && group.blocksRaycasts && !camera.orthographic);
+            EngineHost.PressKey(KeyCode.Escape);
+            Frames(1);
+            Assert.False(Open(dialog));
             Until(() => SoundPlayer.PlayedNotes.Count > 0 && DataServicePlayer.getInstance().GetPlayer().coinsCount == GameServer.NEW_ACCOUNT_GOLD);
         }
 
@@ -71,9 +74,13 @@ namespace UnityMidi.Tests
             Build();
             Assert.Equal(0, music.volume);
             music.Play();
+            menu.ShowStartDialog();
             menu.LaunchPlayingScene();
             Assert.True(menu.midiPlayer.activeSelf && !music.isPlaying);
             menu.SwitchFromPlayingToMidi();
+            EngineHost.PressKey(KeyCode.Escape);
+            Frames(1);
+            Assert.False(Open(dialog));
             Assert.True(music.isPlaying && group.alpha == 1 && group.interactable && !camera.orthographic);
         }
     }

@@ -63,7 +63,7 @@ namespace UnityMidi.Tests
             string classics = Path.Combine(sd, "Classics");
             Directory.CreateDirectory(Path.Combine(classics, "Deep"));
             Directory.CreateDirectory(Path.Combine(sd, "Pop"));
-            foreach (string f in new[] { "Top.mid", "notes.txt", "Classics/Canon.mid" }) File.WriteAllText(Path.Combine(sd, f), "");
+            foreach (string f in new[] { "Top.mid", "notes.txt", "Classics/Canon.mid-edit.mid" }) File.WriteAllText(Path.Combine(sd, f), "");
             BuildMidiScreen();
             Assert.Equal("Classics,Pop,Top.mid", Listing());
             Assert.Equal(sd, midi.printText.text);
@@ -71,20 +71,27 @@ namespace UnityMidi.Tests
 
             Click("Classics");
             Frames(1);
-            Assert.Equal("Canon.mid,Deep", Listing());
+            Assert.Equal("Canon.mid-edit.mid,Deep", Listing());
             Assert.Equal(classics, midi.printText.text);
-            Click("Canon.mid");
-            Assert.Equal("Canon", PlayerPrefs.GetString("targetSong", ""));
+            Click("Canon.mid-edit.mid");
+            Assert.Equal("Canon.mid-edit", PlayerPrefs.GetString("targetSong", ""));
             Assert.Equal(1, PlayerPrefs.GetInt("readFromMidi", 0));
-            Assert.Equal(Path.Combine(classics, "Canon.mid"), PlayerPrefs.GetString("androidPath", ""));
+            Assert.Equal(Path.Combine(classics, "Canon.mid-edit.mid"), PlayerPrefs.GetString("androidPath", ""));
             Assert.Equal(classics, PlayerPrefs.GetString("androidSubPath", ""));
             Assert.True(Open(menu.mStartDialog));
 
+            Click("Deep");
+            Frames(1);
+            midi.upperButtonClick();
+            Frames(1);
+            Assert.Equal("Canon.mid-edit.mid,Deep", Listing());
+            Assert.Equal(classics, midi.printText.text);
             for (int i = 0; i < 2; i++)
             {
                 midi.upperButtonClick();
                 Frames(1);
                 Assert.Equal("Classics,Pop,Top.mid", Listing());
+                Assert.Equal(sd, midi.printText.text);
             }
             Click("Top.mid");
             Assert.Equal("Top", PlayerPrefs.GetString("targetSong", ""));

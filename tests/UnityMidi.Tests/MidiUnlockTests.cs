@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
@@ -16,45 +14,55 @@ namespace UnityMidi.Tests
             return uid;
         }
 
+        string Toast(string key)
+        {
+            string text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+            Assert.False(string.IsNullOrEmpty(text));
+            return text;
+        }
+
         [Fact]
-        public void BelowLevel30TheScreenOffersTheUnlockAndGoldUnlocksMidi()
+        public void BelowLevel30TheScreensDialogUnlocksMidiWithGold()
         {
             StartServer();
             Guest(29);
-            var login = Add<LoginController>("Login");
             BuildMidiScreen();
             var dialog = midi.Midi.GetComponentInChildren<UnlockMidi>();
             Assert.True(dialog != null);
-            Assert.Same(screen, dialog.mScreenManager);
 
-            login.TestUnlockMidiByGold();
-            Until(() => Stored().midiUnlock);
+            dialog.OnUnlockBtnClick();
+            Assert.Equal(1, screen.mProgressBarParent.childCount);
+            Until(() => screen.mToastMessage.text == Toast("buySuccess"));
+            Frames(1);
+            Assert.True(dialog == null && screen.mProgressBarParent.childCount == 0);
+            Assert.True(Stored().midiUnlock);
             Assert.Equal(1000 - GameServer.MIDI_UNLOCK_PRICE, Stored().coinsCount);
         }
 
         [Fact]
-        public void NoOfferAtLevel30OrWhenUnlockedAndTooLittleGoldIsRefused()
+        public void TooLittleGoldIsRefusedAndNoOfferAtLevel30OrWhenUnlocked()
         {
             StartServer();
-            int uid = Guest(30);
+            int uid = Guest(29);
             Server("gold/donotcallthisConsumeGold?gold_num=300&uid=" + uid);
-            var login = Add<LoginController>("Login");
             BuildMidiScreen();
-            Assert.True(midi.Midi.GetComponentInChildren<UnlockMidi>() == null);
+            var dialog = midi.Midi.GetComponentInChildren<UnlockMidi>();
 
-            var (log, console) = (new StringWriter(), Console.Out);
-            Console.SetOut(log);
-            login.TestUnlockMidiByGold();
-            try { Until(() => log.ToString().Contains("midi_func status: 140 result: False")); }
-            finally { Console.SetOut(console); }
+            dialog.OnUnlockBtnClick();
+            Until(() => screen.mToastMessage.text == Toast("goldNotEnough"));
+            Frames(1);
+            Assert.True(dialog != null && screen.mProgressBarParent.childCount == 0);
             Assert.False(Stored().midiUnlock);
             Assert.Equal(1000, Stored().coinsCount);
 
-            DataServicePlayer.getInstance().UpdateLevel(3);
-            DataServicePlayer.getInstance().UpdateUnlockMIDI(true);
-            UnityEngine.Object.Instantiate(midi.gameObject);
-            Frames(1);
-            Assert.True(midi.Midi.GetComponentInChildren<UnlockMidi>() == null);
+            foreach (var (level, unlocked) in new[] { (30, false), (3, true) })
+            {
+                DataServicePlayer.getInstance().UpdateLevel(level);
+                DataServicePlayer.getInstance().UpdateUnlockMIDI(unlocked);
+                UnityEngine.Object.Instantiate(midi.gameObject);
+                Frames(1);
+                Assert.Single(midi.Midi.GetComponentsInChildren<UnlockMidi>(true));
+            }
         }
     }
 }

@@ -153,6 +153,17 @@ namespace UnityMidi.Tests
             }
         }
 
+        protected static string Text(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+
+        // Clicks, then runs frames until the toast of key shows.
+        protected void Expect(string key, Action click)
+        {
+            screen.mToastMessage.text = "";
+            click();
+            Assert.False(string.IsNullOrEmpty(Text(key)));
+            Until(() => screen.mToastMessage.text == Text(key));
+        }
+
         protected void StartServer() => server = GameServerHost.Start();
 
         protected void Language(string lang) => Environment.SetEnvironmentVariable("LANG", lang);

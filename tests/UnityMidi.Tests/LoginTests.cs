@@ -16,17 +16,6 @@ namespace UnityMidi.Tests
         }
 
         protected string Toast => screen.mToastMessage.text;
-
-        protected static string Text(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
-
-        // Clicks, then runs frames until the toast of key shows.
-        protected void Expect(string key, Action click)
-        {
-            screen.mToastMessage.text = "";
-            click();
-            Assert.False(string.IsNullOrEmpty(Text(key)));
-            Until(() => Toast == Text(key));
-        }
     }
 
     public class LoginTests : AccountTest

@@ -14,13 +14,6 @@ namespace UnityMidi.Tests
             return uid;
         }
 
-        string Toast(string key)
-        {
-            string text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
-            Assert.False(string.IsNullOrEmpty(text));
-            return text;
-        }
-
         [Fact]
         public void BelowLevel30TheScreensDialogUnlocksMidiWithGold()
         {
@@ -30,9 +23,11 @@ namespace UnityMidi.Tests
             var dialog = midi.Midi.GetComponentInChildren<UnlockMidi>();
             Assert.True(dialog != null);
 
-            dialog.OnUnlockBtnClick();
-            Assert.Equal(1, screen.mProgressBarParent.childCount);
-            Until(() => screen.mToastMessage.text == Toast("buySuccess"));
+            Expect("buySuccess", () =>
+            {
+                dialog.OnUnlockBtnClick();
+                Assert.Equal(1, screen.mProgressBarParent.childCount);
+            });
             Frames(1);
             Assert.True(dialog == null && screen.mProgressBarParent.childCount == 0);
             Assert.True(Stored().midiUnlock);
@@ -48,8 +43,7 @@ namespace UnityMidi.Tests
             BuildMidiScreen();
             var dialog = midi.Midi.GetComponentInChildren<UnlockMidi>();
 
-            dialog.OnUnlockBtnClick();
-            Until(() => screen.mToastMessage.text == Toast("goldNotEnough"));
+            Expect("goldNotEnough", dialog.OnUnlockBtnClick);
             Frames(1);
             Assert.True(dialog != null && screen.mProgressBarParent.childCount == 0);
             Assert.False(Stored().midiUnlock);

@@ -67,7 +67,7 @@ namespace UnityMidi.Tests
             BuildMidiScreen();
             Assert.Equal("Classics,Pop,Top.mid", Listing());
             Assert.Equal(sd, midi.printText.text);
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("midiReminderAndroid"), screen.mToastMessage.text);
+            Assert.Equal(Text("midiReminderAndroid"), screen.mToastMessage.text);
 
             Click("Classics");
             Frames(1);

@@ -1,4 +1,3 @@
-using SmartLocalization;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -11,7 +10,6 @@ namespace UnityMidi.Tests
     public abstract class PlayerSceneTest : GameTest, LoginResponseCallBack
     {
         protected static Player Me => DataServicePlayer.getInstance().GetPlayer();
-        protected static string L(string key) => LanguageManager.Instance.GetTextValue(key);
 
         // A guest account, kept as LoginDialogController keeps it.
         protected void Guest(MonoBehaviour context)
@@ -49,7 +47,7 @@ namespace UnityMidi.Tests
             iap.OnPurchaseComplete(new Product("gold_1", Receipt, "GPA.1"));
             Assert.Equal(Receipt + "GPA.1gold_1", PlayerPrefs.GetString("receipt") + PlayerPrefs.GetString("transactionID") + PlayerPrefs.GetString("productId"));
             Until(() => iap.mVerifyBtn.gameObject.activeSelf);
-            Assert.Equal(L("verifyFailed"), screen.mToastMessage.text);
+            Assert.Equal(Text("verifyFailed"), screen.mToastMessage.text);
             Assert.Equal(1, PlayerPrefs.GetInt("ShowVerify", 0));
 
             var again = Add<IAPController>("IAP2");
@@ -68,7 +66,7 @@ namespace UnityMidi.Tests
 
             iap.ManualVerify();
             Until(() => !iap.mVerifyBtn.gameObject.activeSelf);
-            Assert.Equal(L("invalidateReceipt"), screen.mToastMessage.text);
+            Assert.Equal(Text("invalidateReceipt"), screen.mToastMessage.text);
             Assert.Equal(0, PlayerPrefs.GetInt("ShowVerify", 9));
             Assert.Equal(GameServer.NEW_ACCOUNT_GOLD, Me.coinsCount);
             Assert.False(Me.firstCharge);
@@ -90,7 +88,7 @@ namespace UnityMidi.Tests
             PlayerPrefs.SetString("LocalizationKey", "zh-CN");
             top.gameObject.SetActive(true);
             Assert.Equal("bonus_cn", top.mTitleImage.sprite.name);
-            Assert.Equal(L("top_up_intro") + L("electronicOrgan") + L("skin_forest"), top.mIntroText.text + top.mInstruText.text + top.mThemeText.text);
+            Assert.Equal(Text("top_up_intro") + Text("electronicOrgan") + Text("skin_forest"), top.mIntroText.text + top.mInstruText.text + top.mThemeText.text);
             PlayerPrefs.SetString("LocalizationKey", "ja-JP");
             top.gameObject.SetActive(false);
             top.gameObject.SetActive(true);

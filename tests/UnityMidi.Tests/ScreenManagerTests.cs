@@ -1,4 +1,3 @@
-using SmartLocalization;
 using UnityEngine;
 using Xunit;
 
@@ -114,7 +113,7 @@ namespace UnityMidi.Tests
             Frames(1);
             Assert.False(On(settings));
 
-            string exit = LanguageManager.Instance.GetTextValue("exitGame");
+            string exit = Text("exitGame");
             Back();
             Assert.Equal(exit, screen.mToastMessage.text);
             screen.mToastMessage.text = "";

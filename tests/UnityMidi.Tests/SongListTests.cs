@@ -83,7 +83,6 @@ namespace UnityMidi.Tests
         SongListItemView Item(int i) => content.GetChild(i).GetComponent<SongListItemView>();
         bool Locked(int i) => Item(i).lockImage.gameObject.activeSelf;
         static bool Unlocked(string song) => DataServiceSongs.getInstance().GetSongByName(song).Unlock;
-        static string T(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
         int[] Stars => new[] { picker.stars.easyStars, picker.stars.normalStars, picker.stars.hardStars }.Select(r => r.Count(s => s.activeSelf)).ToArray();
 
         void Click(int i)
@@ -153,9 +152,9 @@ namespace UnityMidi.Tests
             Until(() => Open(picker.mUnlockDialog));
             Frames(1);
             Assert.Equal(0, bars.childCount);
-            Assert.Equal(("1000", "300", T("unlock")), (dialog.goldNumText.text, dialog.priceText.text, dialog.mBuyButtonText.text));
+            Assert.Equal(("1000", "300", Text("unlock")), (dialog.goldNumText.text, dialog.priceText.text, dialog.mBuyButtonText.text));
 
-            Assert.Equal(T("buySuccess"), Toast(dialog.mBuyButton.onClick.Invoke));
+            Assert.Equal(Text("buySuccess"), Toast(dialog.mBuyButton.onClick.Invoke));
             Frames(1);
             Assert.True(Unlocked(Canon) && !Locked(2) && !picker.mUnlockDialog.GetBool("Open"));
             Assert.Equal(700, DataServicePlayer.getInstance().GetPlayer().coinsCount);
@@ -169,7 +168,7 @@ namespace UnityMidi.Tests
             DataServiceSongs.getInstance().InsertSong(new Song { TargetSong = "Lost", SongName = "Lost", Chapter = 0 });
             Sql("update Song set Unlock = 0 where TargetSong in (?, ?)", Ode, Twinkle);
             Build();
-            Assert.Equal(T("userNotLogin"), Toast(picker.unlockButtonClick));
+            Assert.Equal(Text("userNotLogin"), Toast(picker.unlockButtonClick));
             Login(1000);
 
             Click(1);
@@ -177,23 +176,23 @@ namespace UnityMidi.Tests
             Assert.True(Unlocked(Twinkle) && !picker.mUnlockDialog.GetBool("Open"));
 
             picker.ScrollToItem(0);
-            Assert.Equal(T("song_aleady_unlock"), Toast(picker.unlockButtonClick));
+            Assert.Equal(Text("song_aleady_unlock"), Toast(picker.unlockButtonClick));
             Assert.True(Unlocked(Ode) && !Locked(0));
 
-            Assert.Equal(T("songNotExist"), Toast(() => Click(3)));
+            Assert.Equal(Text("songNotExist"), Toast(() => Click(3)));
 
             Server("gold/donotcallthisConsumeGold?gold_num=1000&uid=" + DataServicePlayer.getInstance().GetPlayer().uid);
             picker.ScrollToItem(2);
-            Assert.Equal(T("goldNotEnough"), Toast(picker.unlockButtonClick));
+            Assert.Equal(Text("goldNotEnough"), Toast(picker.unlockButtonClick));
             Assert.False(Unlocked(Canon));
 
             DataServicePlayer.getInstance().GetPlayer().token = "stale";
-            Assert.Equal(T("networkError"), Toast(picker.unlockButtonClick));
+            Assert.Equal(Text("networkError"), Toast(picker.unlockButtonClick));
 
             DataServicePlayer.getInstance().UpdateGold(100);
             Click(2);
             Until(() => Open(picker.mUnlockDialog));
-            Assert.Equal(T("recharge"), dialog.mBuyButtonText.text);
+            Assert.Equal(Text("recharge"), dialog.mBuyButtonText.text);
             dialog.mBuyButton.onClick.Invoke();
             Seconds(1);
             Assert.False(picker.mUnlockDialog.gameObject.activeSelf || picker.gameObject.activeInHierarchy);

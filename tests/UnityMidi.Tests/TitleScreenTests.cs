@@ -19,7 +19,7 @@ namespace UnityMidi.Tests
             Frames(1);
             Assert.Equal("ja-JP", PlayerPrefs.GetString("LocalizationKey", ""));
             Assert.Equal(1, PlayerPrefs.GetInt("firstLanguage", 0));
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("clickScreen"), launch.prompt.text);
+            Assert.Equal(Text("clickScreen"), launch.prompt.text);
             Assert.True(launch.prompt.text[0] > 0x3000, "a Japanese prompt");
             imageEvent.startButtonClick(); // a first tap, before 5.5 s
             Frames(1);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
+using System.Text.Json;
 using System.Threading;
 using SQLite;
 using UnityEngine;
@@ -132,6 +133,15 @@ namespace UnityMidi.Tests
             var fields = new Dictionary<string, string>();
             for (int i = 0; i < form.Length; i += 2) fields[form[i]] = form[i + 1];
             return client.PostAsync(url, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        // A new server guest account (1000 gold) as the local player, at level.
+        protected static int Guest(int level = 0)
+        {
+            var a = JsonDocument.Parse(Server("regist?type=imei")).RootElement;
+            int uid = a.GetProperty("uid").GetInt32();
+            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = uid, token = a.GetProperty("token").GetString(), level = level, coinsCount = 1000 });
+            return uid;
         }
 
         protected void Frames(int count, float dt = 1 / 60f)

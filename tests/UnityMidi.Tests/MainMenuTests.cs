@@ -60,8 +60,7 @@ namespace UnityMidi.Tests
             GoldCoinByStar.mNeedReloadGoldData = true;
             menu.SwitchFromPlayingToMainMenu();
             Assert.True(group.alpha == 1 && group.interactable && group.blocksRaycasts && !camera.orthographic);
-            EngineHost.PressKey(KeyCode.Escape);
-            Frames(1);
+            Back();
             Assert.False(Open(dialog));
             Until(() => SoundPlayer.PlayedNotes.Count > 0 && DataServicePlayer.getInstance().GetPlayer().coinsCount == GameServer.NEW_ACCOUNT_GOLD);
         }
@@ -78,8 +77,7 @@ namespace UnityMidi.Tests
             menu.LaunchPlayingScene();
             Assert.True(menu.midiPlayer.activeSelf && !music.isPlaying);
             menu.SwitchFromPlayingToMidi();
-            EngineHost.PressKey(KeyCode.Escape);
-            Frames(1);
+            Back();
             Assert.False(Open(dialog));
             Assert.True(music.isPlaying && group.alpha == 1 && group.interactable && !camera.orthographic);
         }

@@ -1,4 +1,3 @@
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -6,14 +5,6 @@ namespace UnityMidi.Tests
 {
     public class MidiUnlockTests : MidiScreenTest
     {
-        // A new server account (1000 gold) as the local player.
-        static int Guest(int level)
-        {
-            int uid = JsonDocument.Parse(Server("regist?type=imei")).RootElement.GetProperty("uid").GetInt32();
-            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = uid, level = level, coinsCount = 1000 });
-            return uid;
-        }
-
         [Fact]
         public void BelowLevel30TheScreensDialogUnlocksMidiWithGold()
         {

@@ -41,16 +41,16 @@ namespace UnityMidi.Tests
             flower = fader.flower.anim = fader.flower.gameObject.AddComponent<Animator>();
             fader.mIAPPromptDialog = Panel("IAPPrompt", canvas);
         }
-    }
 
-    public class ScreenManagerTests : MenuScene
-    {
-        void Back()
+        protected void Back()
         {
             EngineHost.PressKey(KeyCode.Escape);
             Frames(1);
         }
+    }
 
+    public class ScreenManagerTests : MenuScene
+    {
         [Fact]
         public void PanelsToastAndProgressBar()
         {

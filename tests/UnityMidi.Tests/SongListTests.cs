@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 using Picker;
 using SoundPlugin;
 using SQLite;
@@ -99,12 +98,6 @@ namespace UnityMidi.Tests
             return toast.text;
         }
 
-        static void Login(int localGold)
-        {
-            var a = JsonDocument.Parse(Server("regist?type=imei")).RootElement;
-            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = a.GetProperty("uid").GetInt32(), token = a.GetProperty("token").GetString(), coinsCount = localGold });
-        }
-
         [Fact]
         public void ChapterListZoomsPreviewsOnceOpensStartDialogAndRefreshes()
         {
@@ -145,7 +138,7 @@ namespace UnityMidi.Tests
         public void BuyingALockedSongWithEnoughGoldUnlocksItAndStoresTheGold()
         {
             StartServer();
-            Login(1000);
+            Guest();
             Build();
             Click(2);
             Assert.Equal(1, bars.childCount);
@@ -169,7 +162,7 @@ namespace UnityMidi.Tests
             Sql("update Song set Unlock = 0 where TargetSong in (?, ?)", Ode, Twinkle);
             Build();
             Assert.Equal(Text("userNotLogin"), Toast(picker.unlockButtonClick));
-            Login(1000);
+            Guest();
 
             Click(1);
             Until(() => !Locked(1));

@@ -14,7 +14,6 @@ namespace UnityMidi.Tests
     {
         const string Ode = "Ode to Joy - Beethoven", Twinkle = "Twinkle Twinkle Little Star - Traditional", Canon = "Canon in D - Pachelbel";
         SongListPicker picker;
-        Text toast;
         Transform content, bars;
         UnlockDialogController dialog;
 
@@ -40,7 +39,7 @@ namespace UnityMidi.Tests
             var main = Add<MainMenuController>("MainMenu");
             main.Canvas = Add<AudioSource>("Canvas").gameObject;
             Screens();
-            (toast, bars) = (screen.mToastMessage, screen.mProgressBarParent);
+            bars = screen.mProgressBarParent;
             var groups = screen.gameObject.AddComponent<CanvasGroupManager>();
             groups.chapter = Add<CanvasGroup>("Chapter").gameObject;
             var songPicker = groups.songPicker = Add<CanvasGroup>("SongPicker").gameObject;
@@ -88,14 +87,6 @@ namespace UnityMidi.Tests
         {
             picker.ScrollToItem(i);
             Item(i).GetComponent<PickerItem>().onClick.Invoke(Item(i).gameObject);
-        }
-
-        string Toast(System.Action action)
-        {
-            toast.text = "";
-            action();
-            Until(() => toast.text != "");
-            return toast.text;
         }
 
         [Fact]
@@ -147,7 +138,7 @@ namespace UnityMidi.Tests
             Assert.Equal(0, bars.childCount);
             Assert.Equal(("1000", "300", Text("unlock")), (dialog.goldNumText.text, dialog.priceText.text, dialog.mBuyButtonText.text));
 
-            Assert.Equal(Text("buySuccess"), Toast(dialog.mBuyButton.onClick.Invoke));
+            Expect("buySuccess", dialog.mBuyButton.onClick.Invoke);
             Frames(1);
             Assert.True(Unlocked(Canon) && !Locked(2) && !picker.mUnlockDialog.GetBool("Open"));
             Assert.Equal(700, DataServicePlayer.getInstance().GetPlayer().coinsCount);
@@ -161,7 +152,7 @@ namespace UnityMidi.Tests
             DataServiceSongs.getInstance().InsertSong(new Song { TargetSong = "Lost", SongName = "Lost", Chapter = 0 });
             Sql("update Song set Unlock = 0 where TargetSong in (?, ?)", Ode, Twinkle);
             Build();
-            Assert.Equal(Text("userNotLogin"), Toast(picker.unlockButtonClick));
+            Expect("userNotLogin", picker.unlockButtonClick);
             Guest();
 
             Click(1);
@@ -169,18 +160,18 @@ namespace UnityMidi.Tests
             Assert.True(Unlocked(Twinkle) && !picker.mUnlockDialog.GetBool("Open"));
 
             picker.ScrollToItem(0);
-            Assert.Equal(Text("song_aleady_unlock"), Toast(picker.unlockButtonClick));
+            Expect("song_aleady_unlock", picker.unlockButtonClick);
             Assert.True(Unlocked(Ode) && !Locked(0));
 
-            Assert.Equal(Text("songNotExist"), Toast(() => Click(3)));
+            Expect("songNotExist", () => Click(3));
 
             Server("gold/donotcallthisConsumeGold?gold_num=1000&uid=" + DataServicePlayer.getInstance().GetPlayer().uid);
             picker.ScrollToItem(2);
-            Assert.Equal(Text("goldNotEnough"), Toast(picker.unlockButtonClick));
+            Expect("goldNotEnough", picker.unlockButtonClick);
             Assert.False(Unlocked(Canon));
 
             DataServicePlayer.getInstance().GetPlayer().token = "stale";
-            Assert.Equal(Text("networkError"), Toast(picker.unlockButtonClick));
+            Expect("networkError", picker.unlockButtonClick);
 
             DataServicePlayer.getInstance().UpdateGold(100);
             Click(2);

@@ -93,9 +93,9 @@ public class DataServicePlayer
 
     public void UpdateTotalScore(int totalScore)
     {
-        // Each Update* method writes only its own column. With no cached player, nothing is
-        // written, and only the in-memory copy from GetPlayer takes the value.
-        if (_player != null)
+        // Each Update* method writes only its own column, to the row that GetPlayer caches (or
+        // inserts after DeletePlayer).
+        if (GetPlayer() != null)
         {
             string update = "update Player set totalScore = ? where Id = ?";
             _connection.Execute(update, totalScore, _player.Id);
@@ -105,7 +105,7 @@ public class DataServicePlayer
 
     public void UpdateExp(int exp)
     {
-        if (_player != null)
+        if (GetPlayer() != null)
         {
             string update = "update Player set exp = ? where Id = ?";
             _connection.Execute(update, exp, _player.Id);
@@ -115,7 +115,7 @@ public class DataServicePlayer
 
     public void UpdateLevel(int level)
     { 
-        if (_player != null)
+        if (GetPlayer() != null)
         {
             string update = "update Player set level = ? where Id = ?";
             _connection.Execute(update, level, _player.Id);
@@ -124,7 +124,7 @@ public class DataServicePlayer
     }
     public void UpdateGender(int num)
     {
-        if (_player != null)
+        if (GetPlayer() != null)
         {
             string update = "update Player set gender = ? where Id = ?";
             _connection.Execute(update, num, _player.Id);
@@ -133,7 +133,7 @@ public class DataServicePlayer
     }
     public void UpdateAvatarStyle(string style)
     {
-        if (_player != null)
+        if (GetPlayer() != null)
         {
             string update = "update Player set style = ? where Id = ?";
             _connection.Execute(update, style, _player.Id);
@@ -146,7 +146,7 @@ public class DataServicePlayer
         // -1 means leave the coin count unchanged.
         if (gold == -1)
             return;
-        if (_player != null)
+        if (GetPlayer() != null)
         {
             string update = "update Player set coinsCount = ? where Id = ?";
             _connection.Execute(update, gold, _player.Id);
@@ -161,7 +161,7 @@ public class DataServicePlayer
         {
             Debug.Log("Are You Sure to set unlock midi to false???????");
         }
-        if (_player != null)
+        if (GetPlayer() != null)
         {
             string update = "update Player set midiUnlock = ? where Id = ?";
             _connection.Execute(update, unlock, _player.Id);
@@ -175,7 +175,7 @@ public class DataServicePlayer
         {
             Debug.Log("Are You Sure to set unlock midi to false???????");
         }
-        if (_player != null)
+        if (GetPlayer() != null)
         {
             string update = "update Player set firstCharge = ? where Id = ?";
             _connection.Execute(update, charged, _player.Id);

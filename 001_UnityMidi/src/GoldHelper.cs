@@ -45,12 +45,15 @@ public class GoldHelper
 
     /// <summary>
     /// Receipt and transaction details go to the server as given; nothing is checked here apart
-    /// from the uid.
+    /// from the uid, and a uid of 0 is answered as a failure so the caller can end its wait.
     /// </summary>
     public void RechargeGold(MonoBehaviour context, int uid, string receipt, string pay_client, string transactionID, string productID, GoldOperationCallBack callback)
     {
         if (uid == 0)
+        {
+            callback.goldResponseData(NetworkInterfaceManager.FAILED, -1);
             return;
+        }
         NetworkInterfaceManager networkInterface = NetworkInterfaceManager.getInstance();
         networkInterface.RechargeGold(context, uid, receipt, pay_client, transactionID, productID, callback);
     }

@@ -475,8 +475,9 @@ public class LauchManager : MonoBehaviour
             filePath = destPath;
 
             if (!System.IO.File.Exists(filePath)) return null;
-            // The reader is never closed. The null checks after "new" can never be true.
-            StreamReader r = new StreamReader(filePath);
+            // The reader is closed when the method returns. The null checks after "new" can never
+            // be true.
+            using StreamReader r = new StreamReader(filePath);
             if (r == null) return null;
             string jsonContent = r.ReadToEnd();
             if (jsonContent.Length > 0) return JsonUtility.FromJson<AllChaptersSongs>(jsonContent);
@@ -486,7 +487,7 @@ public class LauchManager : MonoBehaviour
         {
             filePath = System.IO.Path.Combine(Application.streamingAssetsPath, "Json/SongsList.json");
             if (!System.IO.File.Exists(filePath)) return null;
-            StreamReader r = new StreamReader(filePath);
+            using StreamReader r = new StreamReader(filePath);
             if (r == null) return null;
             string jsonContent = r.ReadToEnd();
             if (jsonContent.Length > 0) return JsonUtility.FromJson<AllChaptersSongs>(jsonContent);

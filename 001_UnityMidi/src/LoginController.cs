@@ -134,6 +134,7 @@ public class LoginController : MonoBehaviour , SNSLoginCallBack ,LoginResponseCa
 		case 104:
 		case 500:
 		default:
+			mScreenManager.DismissProgressBar ();
 			LanguageManager languageManger = LanguageManager.Instance;
 			mScreenManager.ShowToast(languageManger.GetTextValue("serverError"));
 			break;

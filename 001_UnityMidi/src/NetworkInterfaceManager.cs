@@ -74,8 +74,8 @@ public class NetworkInterfaceManager
 		Debug.Log("Start Register on Local Server Now");
 
 		string uri = HOST + API_UserRegistUrl + "?type=" + mLocalUser.loginType
-			+ "&username=" + mLocalUser.userName + "&nickname=" + mLocalUser.userName + "&password=" + mLocalUser.password + "&sex=" + mLocalUser.gender;
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+			+ "&username=" + UnityWebRequest.EscapeURL(mLocalUser.userName) + "&nickname=" + UnityWebRequest.EscapeURL(mLocalUser.userName) + "&password=" + UnityWebRequest.EscapeURL(mLocalUser.password) + "&sex=" + mLocalUser.gender;
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 		yield return request.Send();
 		if (request.isError)
 		{
@@ -162,7 +162,7 @@ public class NetworkInterfaceManager
 		Debug.Log("Start Register on Local Server Now");
 
 		string uri = HOST + API_UserRegistUrl + "?type=" + mLocalUser.loginType;
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 		yield return request.Send();
 		if (request.isError)
 		{
@@ -246,8 +246,8 @@ public class NetworkInterfaceManager
 	{
 		Debug.Log("Start Login on Local Server Now");
 
-		string uri = HOST + API_UserLoginUrl + "?username=" + mLocalUser.userName + "&password=" + mLocalUser.password;
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+		string uri = HOST + API_UserLoginUrl + "?username=" + UnityWebRequest.EscapeURL(mLocalUser.userName) + "&password=" + UnityWebRequest.EscapeURL(mLocalUser.password);
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 
 		yield return request.Send();
 		if (request.isError)
@@ -358,9 +358,9 @@ public class NetworkInterfaceManager
 		Debug.Log("Start Login Local Server Now");
 
 		string uri = HOST + API_SNSLoginUrl + "?type=" + mLocalUser.loginType +
-					"&name=" + mLocalUser.userName + "&fbid=" + mLocalUser.fbid + "&nickname=" + mLocalUser.userName +
-					"&sex=" + mLocalUser.gender + "&image=" + mLocalUser.avatarUrl;
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+					"&name=" + UnityWebRequest.EscapeURL(mLocalUser.userName) + "&fbid=" + mLocalUser.fbid + "&nickname=" + UnityWebRequest.EscapeURL(mLocalUser.userName) +
+					"&sex=" + mLocalUser.gender + "&image=" + UnityWebRequest.EscapeURL(mLocalUser.avatarUrl);
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 		yield return request.Send();
 
 		if (request.isError)
@@ -459,7 +459,7 @@ public class NetworkInterfaceManager
 		form.AddField(REGIST_TYPE_USERNAME, username);
 		form.AddField("uid", uid);
 		string uri = HOST + API_BIND_SNS_USER;
-		UnityWebRequest request = UnityWebRequest.Post(uri, form);
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 		yield return request.Send();
 
 		if (request.isError)
@@ -509,7 +509,7 @@ public class NetworkInterfaceManager
 		Debug.Log("Start getGoldNumHttpRequest");
 
 		string uri = HOST + API_GET_GOLD + "?uid=" + uid;
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 		yield return request.Send();
 
 		if (request.isError)
@@ -566,7 +566,7 @@ public class NetworkInterfaceManager
 		Debug.Log("Start getGoldNumHttpRequest");
 
 		string uri = HOST + API_SPEND_GOLD + "?uid=" + uid + "&gold_num=" + spendCount;
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 		yield return request.Send();
 
 		if (request.isError)
@@ -653,7 +653,7 @@ public class NetworkInterfaceManager
 		body.AddField("transaction_id", transactionID);
 		body.AddField("product_id", productID);
 
-		UnityWebRequest request = UnityWebRequest.Post(uri, body);
+		using UnityWebRequest request = UnityWebRequest.Post(uri, body);
 		yield return request.Send();
 
 		if (request.isError)
@@ -715,8 +715,8 @@ public class NetworkInterfaceManager
 	{
 		Debug.Log("get song Price Now");
 
-		string uri = HOST + API_SONG_PRICE + "?&uid=" + uid + "&song_name=" + targetSong;
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+		string uri = HOST + API_SONG_PRICE + "?&uid=" + uid + "&song_name=" + UnityWebRequest.EscapeURL(targetSong);
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 		yield return request.Send();
 
 		if (request.isError)
@@ -773,7 +773,7 @@ public class NetworkInterfaceManager
 		form.AddField("token", token);
 		form.AddField("song_name", targetSong);
 		string uri = HOST + API_UNLOCK_SONG;
-		UnityWebRequest request = UnityWebRequest.Post(uri, form);
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 		yield return request.Send();
 
 		if (request.isError)
@@ -819,7 +819,7 @@ public class NetworkInterfaceManager
 		Debug.Log("get unlock songs Server Now");
 
 		string uri = HOST + API_GET_UNLOCK_SONGS + "?uid=" + uid;
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 		yield return request.Send();
 
 		if (request.isError)
@@ -878,7 +878,7 @@ public class NetworkInterfaceManager
 		form.AddField("achievementId", achievementId);
 
 		string uri = HOST + API_UNLOCK_ACHIEVE;
-		UnityWebRequest request = UnityWebRequest.Post(uri, form);
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 		yield return request.Send();
 
 		if (request.isError)
@@ -942,7 +942,7 @@ public class NetworkInterfaceManager
 		form.AddField("level", newLevel);
 
 		string uri = HOST + API_LEVEL_UP;
-		UnityWebRequest request = UnityWebRequest.Post(uri, form);
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 		yield return request.Send();
 
 		if (request.isError)
@@ -1014,7 +1014,7 @@ public class NetworkInterfaceManager
 		form.AddField("song_stars", newStar);
 
 		string uri = HOST + API_SONG_REWARD;
-		UnityWebRequest request = UnityWebRequest.Post(uri, form);
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 		yield return request.Send();
 
 		if (request.isError)
@@ -1084,7 +1084,7 @@ public class NetworkInterfaceManager
 		form.AddField("token", token);
 
 		string uri = HOST + API_VIDEO_REWARD;
-		UnityWebRequest request = UnityWebRequest.Post(uri, form);
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 		yield return request.Send();
 
 		if (request.isError)
@@ -1160,7 +1160,7 @@ public class NetworkInterfaceManager
 
 		string uri = HOST + API_UNCLOCK_MIDI + "?uid=" + uid;
 
-		UnityWebRequest request = UnityWebRequest.Get(uri);
+		using UnityWebRequest request = UnityWebRequest.Get(uri);
 		yield return request.Send();
 
 		if (request.isError)
@@ -1236,7 +1236,7 @@ public class NetworkInterfaceManager
 
 		string uri = HOST + API_SET_FIRSTCHARGE;
 
-		UnityWebRequest request = UnityWebRequest.Post(uri, form);
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 		yield return request.Send();
 
 		if (request.isError)

@@ -21,6 +21,7 @@ public class ScreenManager : MonoBehaviour {
 	public Transform mProgressBarParent;
 	public GameObject mProgressBarPrefb;
 	private GameObject mProgressBar;
+	private Coroutine mDismissToast;
 
 	private Animator m_Open;
 	private Animator m_Open_Dialog;
@@ -132,8 +133,10 @@ public class ScreenManager : MonoBehaviour {
 
 	private void disableGameObject()
 	{
-		// Uses m_Open as it is after 0.5 s, which may be a different panel if one was opened in
-		// the meantime.
+		// Uses m_Open as it is after 0.5 s; a panel opened or closed in the meantime is left to
+		// OpenPanel and CloseCurrent.
+		if (m_Open == null || m_Open.GetBool(k_OpenTransitionName))
+			return;
 		m_Open.gameObject.SetActive(false);
 		m_Open = null;
 	}
@@ -216,7 +219,10 @@ public class ScreenManager : MonoBehaviour {
 		anim.transform.SetAsLastSibling();
 		anim.SetBool("Show", true);
 		
-		StartCoroutine(DismissToast(anim));
+		// A toast shown again restarts its 3 s, so the earlier wait does not hide it early.
+		if (mDismissToast != null)
+			StopCoroutine(mDismissToast);
+		mDismissToast = StartCoroutine(DismissToast(anim));
 	}
 
 	IEnumerator DismissToast(Animator anim)
@@ -291,7 +297,7 @@ public class ScreenManager : MonoBehaviour {
                     canvas.closeSongPicker();
                     canvas.songListBackClick();
                 }
-                else if (m_Open.gameObject.name == "Chapter")
+                else if (m_Open != null && m_Open.gameObject.name == "Chapter")
                 {
                     if (exitGame)
                     {

@@ -60,8 +60,9 @@ public class SongImagePicker : MonoBehaviour {
 
     public void ScrollToItem(int index)
     {//auto scroll do not need callback
-        // The listener is re-added 1 s after each programmatic scroll; CancelInvoke keeps repeated
-        // calls to a single pending add.
+        // The listener is removed for the programmatic scroll and re-added 1 s later; CancelInvoke
+        // keeps repeated calls to a single pending add.
+        pickerScroll.onSelectItem.RemoveListener(OnSelectImage);
         CancelInvoke("addListener");
         Invoke("addListener", 1.0f);
 
@@ -87,7 +88,7 @@ public class SongImagePicker : MonoBehaviour {
 
     void addListener()
     {
-        // AddListener does not dedupe, so each call adds another OnSelectImage handler.
+        // AddListener does not dedupe; ScrollToItem removes the handler before this adds it again.
         pickerScroll.onSelectItem.AddListener(OnSelectImage);
     }
 

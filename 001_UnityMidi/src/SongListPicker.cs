@@ -205,8 +205,8 @@ public class SongListPicker : MonoBehaviour, SongOperationCallBack {
             return;
         }
 
-        // This cannot be hit after the clamp, except on an empty list, where index is -1.
-        if (index >= layoutGroup.transform.childCount) {
+        // An empty list clamps to -1, which has no child to select.
+        if (index < 0 || index >= layoutGroup.transform.childCount) {
             return;
         }
 

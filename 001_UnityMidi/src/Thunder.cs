@@ -47,7 +47,7 @@ public class Thunder : MonoBehaviour
     IEnumerator destoryLight(Light l)
     {
         yield return new WaitForSeconds(0.5f);
-        Destroy(l);
+        Destroy(l.gameObject);
         flag = true;
     }
 

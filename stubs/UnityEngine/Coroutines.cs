@@ -107,6 +107,12 @@ namespace UnityEngine
             }
         }
 
+        internal void Stop()
+        {
+            done = true;
+            running.Remove(this);
+        }
+
         // Unity stops the coroutines of an object that is deactivated or destroyed.
         internal static void StopAll(Component owner)
         {

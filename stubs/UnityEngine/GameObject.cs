@@ -168,6 +168,8 @@ namespace UnityEngine
             return Coroutine.Start(this, routine);
         }
 
+        public void StopCoroutine(Coroutine routine) => routine.Stop();
+
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, due = Time.now + time });
 

@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
         public string text { get; internal set; } = "";
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly string url;
         readonly HttpMethod method;
@@ -32,6 +32,12 @@ namespace UnityEngine.Networking
 
         // The form goes url-encoded.
         public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(uri, HttpMethod.Post, formData.data);
+
+        // Percent-encodes a query value; null stays null.
+        public static string EscapeURL(string s) => s == null ? null : Uri.EscapeDataString(s);
+
+        // Each Send releases its connection when the answer is in, so nothing is left to free.
+        public void Dispose() { }
 
         // True only when no answer came; an HTTP error status is an answer.
         public bool isError { get; private set; }

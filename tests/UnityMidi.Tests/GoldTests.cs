@@ -37,7 +37,7 @@ namespace UnityMidi.Tests
             gold.RechargeGold(menu, 0, "{}", "GooglePlay", "t1", "gold_1", answers);
             android.CheckGooglePlusLogin();
             for (int i = 0; i < 20; i++) { Frames(1); Thread.Sleep(10); }
-            Assert.Equal(0, answers.count);
+            Assert.Equal(1, answers.count); // only the recharge answers, as a failure
             Assert.True(android.mLoginDialogAnima.GetBool("Open"));
 
             DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 1, userName = "guest1" });

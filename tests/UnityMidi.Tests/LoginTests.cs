@@ -32,7 +32,7 @@ namespace UnityMidi.Tests
             new LauchManager().initSongDB();
             screen.OpenDialog(dialog.mLoginDialogAnima);
             dialog.RegsterNameInput.text = "alice";
-            dialog.RegisterPasswordInput.text = "secret1";
+            dialog.RegisterPasswordInput.text = "secret&1";
             dialog.MaleToggle.isOn = true;
             Expect("loginSuccess", dialog.OnRegisterBtnClick);
             Player p = Stored();
@@ -46,13 +46,14 @@ namespace UnityMidi.Tests
             Server("song/unlockSong", "token", p.token, "song_name", Canon);
             screen.OpenDialog(dialog.mLoginDialogAnima);
             dialog.LoginNameInput.text = "alice";
-            dialog.LoginPasswordInput.text = "secret1";
+            dialog.LoginPasswordInput.text = "secret&1";
             Expect("loginSuccess", dialog.OnLoginBtnClick);
             Until(() => DataServiceSongs.getInstance().GetSongByName(Canon).Unlock);
             Assert.True(SongListPicker.refreshAll);
             Assert.Equal(GameServer.NEW_ACCOUNT_GOLD - GameServer.SONG_PRICE, Stored().coinsCount);
             Assert.NotEqual(p.token, Stored().token);
             Assert.False(dialog.mLoginDialogAnima.GetBool("Open"));
+            Assert.Contains("\"code\":200", Server("login?username=alice&password=" + Uri.EscapeDataString("secret&1")));
         }
 
         [Fact]
@@ -78,6 +79,10 @@ namespace UnityMidi.Tests
             Expect("passwordError", login("bob", "wrong12"));
             Assert.Equal(0, Stored().uid);
             Assert.True(d.mLoginDialogAnima.GetBool("Open"));
+            screen.ShowProgressBar();
+            Expect("serverError", () => d.responseData(104, 0, 0, null));
+            Frames(1);
+            Assert.Equal(0, screen.mProgressBarParent.childCount);
         }
 
         [Fact]

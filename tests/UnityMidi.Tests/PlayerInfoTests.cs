@@ -69,6 +69,9 @@ namespace UnityMidi.Tests
             Assert.False(info.loginAnimator.gameObject.activeSelf);
             info.PlayerInfoButtonClick();
             Assert.True(Open(info.loginAnimator));
+            info.Logout();
+            pd.UpdateGold(50);
+            Assert.Equal(50, Stored().coinsCount);
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace UnityMidi.Tests
             Assert.True(first == null && Lit() == 1);
             thunder.s.SetParticles(new ParticleSystem.Particle[0], 0);
             Seconds(0.5f);
-            Assert.Equal(0, Lit());
+            Assert.Equal((0, 0), (Lit(), thunder.transform.childCount));
 
             int State(System.Action a) { a(); return flower.anim.GetInteger("State"); }
             Assert.Equal(new[] { 1, 3, 2, 3 }, new[] { State(flower.switchStateSonglist), State(flower.switchStateSonglist),

@@ -42,8 +42,13 @@ namespace UnityMidi.Tests
         [Fact]
         public void PurchaseIsSentRefusedByTheServerAndNeverPaid()
         {
-            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 7 });
             BuildShop();
+            Frames(1);
+            iap.ManualVerify();
+            Frames(1);
+            Assert.Equal((0, Text("verifyFailed")), (screen.mProgressBarParent.childCount, screen.mToastMessage.text));
+            iap.mVerifyBtn.gameObject.SetActive(false);
+            DataServicePlayer.getInstance().UpdatePlayer(new Player { uid = 7 });
             iap.OnPurchaseComplete(new Product("gold_1", Receipt, "GPA.1"));
             Assert.Equal(Receipt + "GPA.1gold_1", PlayerPrefs.GetString("receipt") + PlayerPrefs.GetString("transactionID") + PlayerPrefs.GetString("productId"));
             Until(() => iap.mVerifyBtn.gameObject.activeSelf);

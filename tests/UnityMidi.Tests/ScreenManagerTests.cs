@@ -77,6 +77,16 @@ namespace UnityMidi.Tests
             screen.DismissProgressBar();
             Frames(1);
             Assert.Equal(0, screen.mProgressBarParent.childCount);
+
+            screen.stopCurrent();
+            screen.OpenPanel(chapter);
+            Seconds(0.6f);
+            Assert.True(Open(chapter) && !On(settings));
+            screen.stopCurrent();
+            Seconds(0.6f);
+            Assert.False(On(chapter));
+            Back();
+            Assert.True(Open(chapter));
         }
 
         [Fact]

@@ -126,6 +126,30 @@ namespace UnityMidi.Tests
         }
 
         [Fact]
+        public void TheImagePickersOwnScrollLeavesTheSongListAndItsSelectionLaterMovesIt()
+        {
+            Build();
+            var images = Add<SongImagePicker>("Images");
+            var scroll = Add<PickerScrollRect>("ImageScroll");
+            scroll.content = Add<RectTransform>("ImageContent", scroll.gameObject);
+            var icon = Add<RectTransform>("Icon", prefabs).gameObject;
+            Add<Image>("Image", icon);
+            icon.AddComponent<PickerItem>();
+            icon.AddComponent<SongImageItem>();
+            Set(images, "pickerScroll", scroll);
+            Set(images, "layoutGroup", scroll.content.gameObject.AddComponent<PickerLayoutGroup>());
+            Set(images, "itemObject", icon);
+            Set(images, "flagIcons", new Sprite[2]);
+            images.mSongListPicker = picker;
+            Frames(1);
+            images.ScrollToItem(1);
+            Assert.Equal(Ode, PlayerPrefs.GetString("targetSong"));
+            Seconds(1.1f);
+            scroll.onSelectItem.Invoke(scroll.content.GetChild(1).gameObject);
+            Assert.Equal(Twinkle, PlayerPrefs.GetString("targetSong"));
+        }
+
+        [Fact]
         public void BuyingALockedSongWithEnoughGoldUnlocksItAndStoresTheGold()
         {
             StartServer();

@@ -99,7 +99,7 @@ namespace UnityEngine
             foreach (var co in running.ToArray())
             {
                 if (co.done) continue;
-                if (!co.Alive) { co.done = true; running.Remove(co); continue; }
+                if (!co.Alive) { co.Stop(); continue; }
                 bool ready;
                 try { ready = co.Ready(endOfFrame); }
                 catch (Exception e) { Console.WriteLine(e); co.Finish(); continue; }
@@ -117,7 +117,7 @@ namespace UnityEngine
         internal static void StopAll(Component owner)
         {
             foreach (var co in running.ToArray())
-                if (ReferenceEquals(co.owner, owner)) { co.done = true; running.Remove(co); }
+                if (ReferenceEquals(co.owner, owner)) co.Stop();
         }
     }
 }

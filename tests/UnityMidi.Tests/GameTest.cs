@@ -60,8 +60,7 @@ namespace UnityMidi.Tests
         /// <summary>A component on a new object under parent (default: the inactive root).</summary>
         protected T Add<T>(string name, GameObject parent = null) where T : Component
         {
-            var go = new GameObject(name);
-            go.transform.SetParent((parent ?? root).transform, false);
+            var go = Child(name, parent);
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 

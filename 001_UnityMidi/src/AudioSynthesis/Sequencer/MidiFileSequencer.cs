@@ -8,7 +8,6 @@ namespace AudioSynthesis.Sequencer {
     public class MidiFileSequencer {
         private MidiEventsRender render;
         private bool autoPlay;
-        private int gameLevel;
         private float speed;
 
         private MidiFile midi;
@@ -17,10 +16,10 @@ namespace AudioSynthesis.Sequencer {
         private int nextIndex;
         private int secondsPassed;
 
+        // gameLevel comes as the player hands it on; no note depends on it.
         public MidiFileSequencer (MidiEventsRender render, bool autoPlay, int gameLevel, float speed) {
             this.render = render;
             this.autoPlay = autoPlay;
-            this.gameLevel = gameLevel;
             this.speed = speed;
         }
 

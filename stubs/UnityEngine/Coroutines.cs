@@ -72,8 +72,7 @@ namespace UnityEngine
 
         void Finish()
         {
-            done = true;
-            running.Remove(this);
+            Stop();
             foreach (var co in running.ToArray())
                 if (co.wait == this && !co.done && co.Alive) co.Step();
         }

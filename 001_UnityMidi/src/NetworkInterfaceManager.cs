@@ -73,9 +73,14 @@ public class NetworkInterfaceManager
 	{
 		Debug.Log("Start Register on Local Server Now");
 
-		string uri = HOST + API_UserRegistUrl + "?type=" + mLocalUser.loginType
-			+ "&username=" + UnityWebRequest.EscapeURL(mLocalUser.userName) + "&nickname=" + UnityWebRequest.EscapeURL(mLocalUser.userName) + "&password=" + UnityWebRequest.EscapeURL(mLocalUser.password) + "&sex=" + mLocalUser.gender;
-		using UnityWebRequest request = UnityWebRequest.Get(uri);
+		WWWForm form = new WWWForm();
+		form.AddField("type", mLocalUser.loginType);
+		form.AddField(REGIST_TYPE_USERNAME, mLocalUser.userName);
+		form.AddField("nickname", mLocalUser.userName);
+		form.AddField("password", mLocalUser.password);
+		form.AddField("sex", mLocalUser.gender);
+		string uri = HOST + API_UserRegistUrl;
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 		yield return request.Send();
 		if (request.isError)
 		{
@@ -246,8 +251,11 @@ public class NetworkInterfaceManager
 	{
 		Debug.Log("Start Login on Local Server Now");
 
-		string uri = HOST + API_UserLoginUrl + "?username=" + UnityWebRequest.EscapeURL(mLocalUser.userName) + "&password=" + UnityWebRequest.EscapeURL(mLocalUser.password);
-		using UnityWebRequest request = UnityWebRequest.Get(uri);
+		WWWForm form = new WWWForm();
+		form.AddField(REGIST_TYPE_USERNAME, mLocalUser.userName);
+		form.AddField("password", mLocalUser.password);
+		string uri = HOST + API_UserLoginUrl;
+		using UnityWebRequest request = UnityWebRequest.Post(uri, form);
 
 		yield return request.Send();
 		if (request.isError)

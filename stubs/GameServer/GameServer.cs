@@ -51,8 +51,9 @@ public class GameServer
                 IFormCollection form = r.HasFormContentType ? await r.ReadFormAsync() : FormCollection.Empty;
                 return s.Reply(handler, k => form[k].ToString());
             });
-        Get("regist", s.Register);
-        Get("login", s.Login);
+        Get("regist", s.Register); // a guest's registration
+        Post("regist", s.Register); // a user name's, with its password in the body
+        Post("login", s.Login);
         Get("login_fb", s.LoginFacebook);
         Post("user/bind_fbid", s.BindFacebook);
         Get("gold/getGoldData", s.GetGold);

@@ -29,7 +29,7 @@ namespace UnityMidi.Tests
         protected readonly GameObject root;
         protected ScreenManager screen;
         protected GameObject prefabs;
-        Microsoft.AspNetCore.Builder.WebApplication server;
+        protected Microsoft.AspNetCore.Builder.WebApplication server;
 
         protected GameTest()
         {

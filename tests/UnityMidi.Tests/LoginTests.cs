@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using Xunit;
 
@@ -25,7 +27,10 @@ namespace UnityMidi.Tests
         [Fact]
         public void RegisterStoresPlayerAndLoginUnlocksTheServersSongs()
         {
-            StartServer();
+            var urls = new List<string>();
+            server = GameServerHost.Build([], "http://127.0.0.1:3001");
+            server.Use((context, next) => { lock (urls) urls.Add(context.Request.QueryString.Value); return next(context); });
+            server.StartAsync().Wait();
             var dialog = BuildDialog();
             var info = Wire<PlayerInfoController>("PlayerInfo");
             root.SetActive(true);
@@ -53,7 +58,8 @@ namespace UnityMidi.Tests
             Assert.Equal(GameServer.NEW_ACCOUNT_GOLD - GameServer.SONG_PRICE, Stored().coinsCount);
             Assert.NotEqual(p.token, Stored().token);
             Assert.False(dialog.mLoginDialogAnima.GetBool("Open"));
-            Assert.Contains("\"code\":200", Server("login?username=alice&password=" + Uri.EscapeDataString("secret&1")));
+            Assert.Contains("\"code\":200", Server("login", "username", "alice", "password", "secret&1"));
+            lock (urls) Assert.DoesNotContain(urls, url => url.Contains("secret")); // the password goes in the body
         }
 
         [Fact]
@@ -73,7 +79,7 @@ namespace UnityMidi.Tests
             Expect("networkError", login("abc", "123456"));
 
             StartServer();
-            Server("regist?type=username&username=bob&password=secret1&sex=1");
+            Server("regist", "type", "username", "username", "bob", "password", "secret1", "sex", "1");
             Expect("userNameExist", register("bob", "secret1"));
             Expect("userNotExist", login("nobody", "secret1"));
             Expect("passwordError", login("bob", "wrong12"));

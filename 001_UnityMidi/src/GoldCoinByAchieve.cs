@@ -6,14 +6,14 @@ public class GoldCoinByAchieve : MonoBehaviour, GoldOperationCallBack {
 		GetBonusHelper.GetAchievementBonus(this,achievementId,this);
 	}
 	/// <summary>
-	/// On 200, goldNum goes to the player data and the display is flagged to refresh; 505 shows the
-	/// localized network error.
+	/// On SUCCESS, goldNum goes to the player data and the display is flagged to refresh;
+	/// NETWORK_ERROR shows the localized network error.
 	/// </summary>
 	public void goldResponseData(int status , int goldNum){
-		if(status == 200){
+		if(status == NetworkInterfaceManager.SUCCESS){
 			DataServicePlayer.getInstance().UpdateGold(goldNum);
 			PlayerInfoController.sRefreshDisplay = true;
-		}else if(status == 505){
+		}else if(status == NetworkInterfaceManager.NETWORK_ERROR){
 			showToast (SmartLocalization.LanguageManager.Instance.GetTextValue ("networkError"));
 		}else{
 			Debug.Log ("Get Achievement Bonus Failed");

@@ -44,13 +44,13 @@ public class GoldCoinByStar : MonoBehaviour , SongBonusCallBack{
 	}
 
 	/// <summary>
-	/// Only 505 keeps the progress bar up and marks this song and difficulty for retry; other
-	/// statuses dismiss the bar and clear the flag.
+	/// Only NETWORK_ERROR keeps the progress bar up and marks this song and difficulty for retry;
+	/// other statuses dismiss the bar and clear the flag.
 	/// </summary>
 	public void goldResponseData(int status , int goldNum , int songBonus){
 		// Cleared on every reply, whatever the status.
 		mNeedReloadGoldData = false;
-		if(status == 200){
+		if(status == NetworkInterfaceManager.SUCCESS){
 			DismissProgressBar();
 			DataServicePlayer.getInstance().UpdateGold(goldNum);
 			PlayerInfoController.sRefreshDisplay = true;
@@ -65,7 +65,7 @@ public class GoldCoinByStar : MonoBehaviour , SongBonusCallBack{
 			// stops the call.
 			Invoke ("playAnimation", delayTime);
 			DataServiceSongs.getInstance().SetNeedRetry(mTargetSong, mGameDifficultLevel, false);
-		}else if(status == 505){
+		}else if(status == NetworkInterfaceManager.NETWORK_ERROR){
 			showToast(SmartLocalization.LanguageManager.Instance.GetTextValue("networkError"));
 			DataServiceSongs.getInstance().SetNeedRetry(mTargetSong, mGameDifficultLevel, true);
 		}else{

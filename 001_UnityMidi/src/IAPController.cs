@@ -82,9 +82,10 @@ public class IAPController : MonoBehaviour,GoldOperationCallBack,BuyOperationCal
     public void goldResponseData(int status, int goldNum)
     {
         mScreenManager.DismissProgressBar();
-        // 200 credits the gold and marks the first recharge. 143 means the receipt was rejected,
-        // so no retry is offered. 104 and every other code keep the receipt for a manual retry.
-        if (status == 200)
+        // SUCCESS credits the gold and marks the first recharge. INVALIDATE_RECIPTE means the
+        // receipt was rejected, so no retry is offered. SERVER_ERROR and every other code keep the
+        // receipt for a manual retry.
+        if (status == NetworkInterfaceManager.SUCCESS)
         {
             mScreenManager.ShowToast(languageManger.GetTextValue("buySuccess"));
             Debug.Log("gold is : " + goldNum);
@@ -96,13 +97,13 @@ public class IAPController : MonoBehaviour,GoldOperationCallBack,BuyOperationCal
             PlayerInfoController.sRefreshDisplay = true;
 
         }
-        else if (status == 143)
+        else if (status == NetworkInterfaceManager.INVALIDATE_RECIPTE)
         {
             mScreenManager.ShowToast(languageManger.GetTextValue("invalidateReceipt"));
             PlayerPrefs.SetInt("ShowVerify", 0);
             mVerifyBtn.gameObject.SetActive(false);
         }
-        else if (status == 104)
+        else if (status == NetworkInterfaceManager.SERVER_ERROR)
         {
             mScreenManager.ShowToast(languageManger.GetTextValue("verifyFailed"));
             PlayerPrefs.SetInt("ShowVerify", 1);
@@ -123,10 +124,10 @@ public class IAPController : MonoBehaviour,GoldOperationCallBack,BuyOperationCal
         {
             switch (status)
             {
-                case 200:
+                case NetworkInterfaceManager.SUCCESS:
                     Debug.Log("SET FIRST RECHARGE SUCCESS!");
                     break;
-                case 140:
+                case NetworkInterfaceManager.GOLD_NOT_ENOUGH:
                     Debug.Log("GOLD_NOT_ENOUGH");
                     break;
                 default:

@@ -53,7 +53,7 @@ public class LoginController : MonoBehaviour , SNSLoginCallBack ,LoginResponseCa
 
 	public virtual void responseData(int status, Player playerObj)
 	{
-		if (status == 200) {
+		if (status == NetworkInterfaceManager.SUCCESS) {
 			mScreenManager.CloseDialog (mLoginDialogAnima);
 			AchievementScrollList.achieveRefresh = true;
 		} else {
@@ -79,7 +79,7 @@ public class LoginController : MonoBehaviour , SNSLoginCallBack ,LoginResponseCa
 
 	public void goldResponseData(int status, int goldNum)
 	{
-		if (status == 200) {
+		if (status == NetworkInterfaceManager.SUCCESS) {
 			Debug.Log ("gold is : " + goldNum);
 			DataServicePlayer.getInstance ().UpdateGold (goldNum);
 			PlayerInfoController.sRefreshDisplay = true;
@@ -120,7 +120,7 @@ public class LoginController : MonoBehaviour , SNSLoginCallBack ,LoginResponseCa
 	public void responseData(int status, int goldNum, int price, string songOrList)
 	{
 		switch (status) {
-		case 200:
+		case NetworkInterfaceManager.SUCCESS:
 			Debug.Log("------------------------------------");
 			Debug.Log("song or songList: "+songOrList);
 			Debug.Log("last Gold : "+goldNum);
@@ -131,8 +131,8 @@ public class LoginController : MonoBehaviour , SNSLoginCallBack ,LoginResponseCa
 			}
 			mScreenManager.DismissProgressBar ();
 			break;
-		case 104:
-		case 500:
+		case NetworkInterfaceManager.SERVER_ERROR:
+		case NetworkInterfaceManager.FAILED:
 		default:
 			mScreenManager.DismissProgressBar ();
 			LanguageManager languageManger = LanguageManager.Instance;

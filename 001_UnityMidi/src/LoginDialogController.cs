@@ -186,7 +186,7 @@ public class LoginDialogController : LoginController {
 	{
 		base.responseData (status, playerObj);
 		switch (status) {
-		case 200:
+		case NetworkInterfaceManager.SUCCESS:
 			Player player = playerObj;
 			DataServicePlayer.getInstance().UpdatePlayer(player);
 			Debug.Log("------------------------------------");
@@ -197,16 +197,16 @@ public class LoginDialogController : LoginController {
 			FacebookBtn.refreshFb = true;
 			requestUnlockSongs(player);
 			break;
-		case 120:
+		case NetworkInterfaceManager.USERNAME_IS_EXIST:
 			mScreenManager.ShowToast (languageManger.GetTextValue ("userNameExist"));
 			break;
-		case 116:
+		case NetworkInterfaceManager.USERNAME_IS_NOT_EXIST:
 			mScreenManager.ShowToast (languageManger.GetTextValue("userNotExist"));
 			break;
-		case 102:
+		case NetworkInterfaceManager.PASSWORD_ERROR:
 			mScreenManager.ShowToast (languageManger.GetTextValue ("passwordError"));
 			break;
-		case 500:
+		case NetworkInterfaceManager.FAILED:
 		default:
 			mScreenManager.ShowToast(languageManger.GetTextValue("networkError"));
 			break;

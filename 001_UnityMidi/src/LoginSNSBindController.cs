@@ -42,7 +42,7 @@ public class LoginSNSBindController : MonoBehaviour,LoginResponseCallBack,SNSLog
 	{
 		mScreenManager.DismissProgressBar ();
 		switch (status) {
-		case 200:
+		case NetworkInterfaceManager.SUCCESS:
 			Player player = playerObj;
 			DataServicePlayer.getInstance().UpdatePlayer(player);
 			Debug.Log("------------------------------------");
@@ -52,13 +52,13 @@ public class LoginSNSBindController : MonoBehaviour,LoginResponseCallBack,SNSLog
 			PlayerInfoController.sRefreshDisplay = true;
 			FacebookBtn.refreshFb = true;
 			break;
-		case 113:
+		case NetworkInterfaceManager.ACCOUNT_IN_USING:
 			mScreenManager.ShowToast (languageManger.GetTextValue ("accountRegisted"));
 			break;
-		case 104:
+		case NetworkInterfaceManager.SERVER_ERROR:
 			mScreenManager.ShowToast (languageManger.GetTextValue ("serverError"));
 			break;
-		case 500:
+		case NetworkInterfaceManager.FAILED:
 		default:
 			mScreenManager.ShowToast (languageManger.GetTextValue("networkError"));
 			break;

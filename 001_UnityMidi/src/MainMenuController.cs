@@ -205,7 +205,7 @@ public class MainMenuController : MonoBehaviour, GoldOperationCallBack {
 		
 	public void goldResponseData(int status, int goldNum)
 	{
-		if (status == 200) {
+		if (status == NetworkInterfaceManager.SUCCESS) {
 			Debug.Log ("gold is : " + goldNum);
 			if (goldNum != -1) {
 				DataServicePlayer.getInstance ().UpdateGold (goldNum);

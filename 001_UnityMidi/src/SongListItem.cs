@@ -111,14 +111,14 @@ public class SongListItemView : MonoBehaviour, SongOperationCallBack
         mSongListPicker.mScreenManager.DismissProgressBar();
 
         switch(status) {
-        // 200 means the song can be bought: show the unlock dialog with the gold and price.
-        case 200:
+        // SUCCESS means the song can be bought: show the unlock dialog with the gold and price.
+        case NetworkInterfaceManager.SUCCESS:
             mSongListPicker.ShowUnlockDialog();
             mSongListPicker.initGoldText(goldNum, price);
             break;
-        // 211 means the server already sees it unlocked; this is applied only if the reply names
-        // this row's song.
-        case 211:
+        // SONG_ALREADY_UNLOCK_SUCCESS means the server already sees it unlocked; this is applied
+        // only if the reply names this row's song.
+        case NetworkInterfaceManager.SONG_ALREADY_UNLOCK_SUCCESS:
             // song aleady unlock
             if (mSong.TargetSong == songOrList) {
                 mSong.Unlock = true;
@@ -128,7 +128,7 @@ public class SongListItemView : MonoBehaviour, SongOperationCallBack
                 dataHelper.UnlockSong(mSong.TargetSong);
             }
             break;
-        case 101:
+        case NetworkInterfaceManager.SONG_NOT_EXIST:
             mSongListPicker.mScreenManager.ShowToast(languageManger.GetTextValue("songNotExist"));
             break;;
         default:

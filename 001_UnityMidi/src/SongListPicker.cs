@@ -314,23 +314,23 @@ public class SongListPicker : MonoBehaviour, SongOperationCallBack {
 
         switch(status){
             // buy
-            case 200:
+            case NetworkInterfaceManager.SUCCESS:
                 updateDisplayAndDB(goldNum, songOrList);
                 mScreenManager.ShowToast(languageManger.GetTextValue("buySuccess"));
                 break;
             // not exit song in server
-            case 101:
+            case NetworkInterfaceManager.SONG_NOT_EXIST:
                 mScreenManager.ShowToast(languageManger.GetTextValue("songNotExist"));
                 break;
-            case 104:
+            case NetworkInterfaceManager.SERVER_ERROR:
                 mScreenManager.ShowToast(languageManger.GetTextValue("serverError"));
                 break;
             // gold not enough
-            case 140:
+            case NetworkInterfaceManager.GOLD_NOT_ENOUGH:
                 mScreenManager.ShowToast(languageManger.GetTextValue("goldNotEnough"));
                 break;
             // song already unlocked
-            case 103:
+            case NetworkInterfaceManager.SONG_ALREADY_UNLOCKED:
                 updateDisplayAndDB(goldNum, songOrList);
                 mScreenManager.ShowToast(languageManger.GetTextValue("song_aleady_unlock"));
                 break;

@@ -22,11 +22,11 @@ public class UnlockMidi : MonoBehaviour, BuyOperationCallBack
 
 		LanguageManager languageManger = LanguageManager.Instance;
 		switch (status) {
-		case 200:
+		case NetworkInterfaceManager.SUCCESS:
 			mScreenManager.ShowToast(languageManger.GetTextValue("buySuccess"));
 			Destroy(gameObject);
 			break;
-		case 140:
+		case NetworkInterfaceManager.GOLD_NOT_ENOUGH:
 			mScreenManager.ShowToast(languageManger.GetTextValue("goldNotEnough"));
 			break;
 		default:

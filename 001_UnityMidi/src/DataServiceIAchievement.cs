@@ -16,9 +16,7 @@ public class DataServiceIAchievement
     {
         string databaseName = "IAchievementTable.db";
 
-        string dbpath = string.Format(@"{0}/{1}", Application.temporaryCachePath, databaseName);
-        var dbUri = dbpath;
-        var dbPath = dbUri;
+        string dbPath = string.Format(@"{0}/{1}", Application.temporaryCachePath, databaseName);
         // The Create flag makes the file on first run; CreateTable adds the table only if it is
         // missing and keeps existing rows.
         _connection = new SQLiteConnection(dbPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);

@@ -24,9 +24,7 @@ public class DataServicePlayer
     {
         string databaseName = "PlayerTable.db";
 
-        string dbpath = string.Format(@"{0}/{1}", Application.temporaryCachePath, databaseName);
-        var dbUri = dbpath;
-        var dbPath = dbUri;
+        string dbPath = string.Format(@"{0}/{1}", Application.temporaryCachePath, databaseName);
         _connection = new SQLiteConnection(dbPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
         _connection.CreateTable<Player>();
 

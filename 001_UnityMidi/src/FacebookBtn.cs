@@ -27,16 +27,12 @@ public class FacebookBtn : MonoBehaviour {
             if (loginType == "fb")
             {
                 this.fbBtn.interactable = false;
-                Color c = fbImage.color;
-                c = Color.gray;
-                fbImage.color = c;
+                fbImage.color = Color.gray;
             }
             else
             {
                 fbBtn.interactable = true;
-                Color c = fbImage.color;
-                c = Color.white;
-                fbImage.color = c;
+                fbImage.color = Color.white;
             }
 
 

@@ -131,7 +131,7 @@ public class FacebookLoginHelper{
 			status = "Empty Response\n";
 		}
 
-		Debug.Log(status.ToString());
+		Debug.Log(status);
 
 		if(isSuccess){
 			mLoginCallback.onSNSLoginSuccess(snsUserData);

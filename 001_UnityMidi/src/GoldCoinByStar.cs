@@ -76,7 +76,7 @@ public class GoldCoinByStar : MonoBehaviour , SongBonusCallBack{
 	}
 
 	private void playAnimation(){
-		goldObject = Instantiate (goldOpen) as GameObject;
+		goldObject = Instantiate (goldOpen);
 		goldObject.transform.SetParent (canvas,false);
 		GoldNumber goldnum = goldObject.GetComponent<GoldNumber> ();
 		goldnum.setNum (goldNumber);

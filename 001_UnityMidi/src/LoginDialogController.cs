@@ -117,14 +117,12 @@ public class LoginDialogController : LoginController {
 
 	public static  bool IsSkipedLogin()
 	{
-		return PlayerPrefs.GetInt ("LoginSkiped", 0) == 1 ? true : false;
+		return PlayerPrefs.GetInt ("LoginSkiped", 0) == 1;
 	}
 
 	public void OnSkipStatusChange(bool value)
 	{
-		bool b = mSkipToggle.isOn;
-
-		if (b) {
+		if (mSkipToggle.isOn) {
 			PlayerPrefs.SetInt ("LoginSkiped", 1);
 		} else {
 			PlayerPrefs.SetInt ("LoginSkiped", 0);

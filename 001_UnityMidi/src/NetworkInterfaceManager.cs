@@ -750,7 +750,7 @@ public class NetworkInterfaceManager
 				{
 					mLocalUser = DataServicePlayer.getInstance().GetPlayer();
 				}
-				int last_gold = (int)mLocalUser.coinsCount;
+				int last_gold = mLocalUser.coinsCount;
 				if (status == SUCCESS)
 				{
 					callback.responseData((int)parsedData["code"], last_gold, (int)parsedData["price"], (string)parsedData["song_name"]);

@@ -51,8 +51,7 @@ public class NoteBall3D : MonoBehaviour {
         float mVal = mPlayingController.GetCurrentMovingLength();
         
         Vector3 mTmpPos = gameObject.transform.position;
-        float mTmpY = gameObject.transform.position.y;
-        Vector3 mNewPos = new Vector3(mTmpPos.x, mTmpY - mVal, mTmpPos.z);
+        Vector3 mNewPos = new Vector3(mTmpPos.x, mTmpPos.y - mVal, mTmpPos.z);
         
         transform.position = mNewPos;
 

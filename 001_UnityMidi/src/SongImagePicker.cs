@@ -28,7 +28,7 @@ public class SongImagePicker : MonoBehaviour {
         int index = 0;
         foreach(var icon in flagIcons)
         {
-            GameObject go = Util.Instantiate(this.itemObject, content) as GameObject;
+            GameObject go = Util.Instantiate(this.itemObject, content);
 
             Image img = go.GetComponentInChildren<Image>();
             img.sprite = icon;

@@ -119,7 +119,7 @@ public class SongListPicker : MonoBehaviour, SongOperationCallBack {
 
         string language = PlayerPrefs.GetString("LocalizationKey", "en");
         foreach(Song item in songs) {
-            GameObject go = Util.Instantiate(this.viewPrefab, content) as GameObject;
+            GameObject go = Util.Instantiate(this.viewPrefab, content);
             SongListItemView view = go.GetComponent<SongListItemView>();
             view.Setup(index, item, mMidiPlayer, this, language);
             view.GetComponent<PickerItem>().index = index;

@@ -17,11 +17,11 @@ public class AchievementDialog : MonoBehaviour {
         // form, not the stored one.
         id = GetBonusHelper.ConvertGPGSAchievementIDtoAppleID(id);
         
-        int num = findAchievementIndex(id);
+        int index = findAchievementIndex(id);
 
         // spriteList must hold at least 30 entries in achievement order; index 29 is the highest
         // that findAchievementIndex can return.
-        sprite = spriteList[num];
+        sprite = spriteList[index];
         this.image.GetComponent<Image>().sprite = sprite;
 
         // Waits 0.8 s before addListener runs, as closeDialog does before destroying.

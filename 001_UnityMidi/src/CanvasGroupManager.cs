@@ -122,8 +122,8 @@ public class CanvasGroupManager : MonoBehaviour {
             if (isFirstChapterUnlocked)
             {
                 PlayerPrefs.SetInt("whetherShowIAP", 1);
-                ScreenManager screenManager2 = this.gameObject.GetComponent<ScreenManager>();
-                screenManager2.OpenDialog(mIAPPromptDialog);
+                ScreenManager screenManager = this.gameObject.GetComponent<ScreenManager>();
+                screenManager.OpenDialog(mIAPPromptDialog);
             }
         }
     }

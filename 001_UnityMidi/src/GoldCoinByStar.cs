@@ -40,7 +40,7 @@ public class GoldCoinByStar : MonoBehaviour , SongBonusCallBack{
 		mNeedReloadGoldData = true;
 		ShowProgressBar();
 		GetBonusHelper.GetSongBonus(this,TargetSong,_gameDifficultLevel,star,this);
-		muLevelUp = levelUp;
+		mLevelUp = levelUp;
 	}
 
 	/// <summary>
@@ -58,7 +58,7 @@ public class GoldCoinByStar : MonoBehaviour , SongBonusCallBack{
 			goldNumber = songBonus;
 			// Coins appear 1 s after the reply, or 2.5 s when a level-up was reported.
 			float delayTime = 1f;
-			if (muLevelUp) {
+			if (mLevelUp) {
 				delayTime += 1.5f;
 			}
 			// Invoke finds the method by name, so renaming playAnimation or destoryGold silently
@@ -90,7 +90,7 @@ public class GoldCoinByStar : MonoBehaviour , SongBonusCallBack{
 
 	#endregion bonus run
 
-	private bool muLevelUp;
+	private bool mLevelUp;
 	public GameObject goldOpen;
 	private GameObject goldObject;
 	private int goldNumber;

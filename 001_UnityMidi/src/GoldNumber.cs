@@ -22,22 +22,22 @@ public class GoldNumber : MonoBehaviour {
 			image2.gameObject.SetActive (false);
 			break;
 		case 2:
-			int num_one = index / 10;
-			int num_two = index % 10;
-			image0.sprite = mSpritesList[num_one];
-			image1.sprite = mSpritesList[num_two];
+			int firstDigit = index / 10;
+			int secondDigit = index % 10;
+			image0.sprite = mSpritesList[firstDigit];
+			image1.sprite = mSpritesList[secondDigit];
 			image0.gameObject.SetActive (true);
 			image1.gameObject.SetActive (true);
 			image2.gameObject.SetActive (false);
 			break;
 		case 3:
 			// E.g. 347 gives digits 3, 4 and 7, most significant in image0.
-			int num3 = index / 100;
-			int num4 = (index % 100) / 10;
-			int num5 = index % 10;
-			image0.sprite = mSpritesList[num3];
-			image1.sprite = mSpritesList[num4];
-			image2.sprite = mSpritesList[num5];
+			int hundreds = index / 100;
+			int tens = (index % 100) / 10;
+			int ones = index % 10;
+			image0.sprite = mSpritesList[hundreds];
+			image1.sprite = mSpritesList[tens];
+			image2.sprite = mSpritesList[ones];
 			image0.gameObject.SetActive (true);
 			image1.gameObject.SetActive (true);
 			image2.gameObject.SetActive (true);

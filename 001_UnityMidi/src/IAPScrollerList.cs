@@ -20,7 +20,7 @@ public class IAPScrollerList : ScrollRect
         {
             index--;
             float h = index * (0.5f);
-            StartCoroutine(AnimateToScrollY(h, 0.5f));
+            StartCoroutine(AnimateToScrollX(h, 0.5f));
         }
     }
     public void rightButtonClick()
@@ -30,18 +30,17 @@ public class IAPScrollerList : ScrollRect
         {
             index++;
             float h = index * (0.5f);
-            StartCoroutine(AnimateToScrollY(h, 0.5f));
+            StartCoroutine(AnimateToScrollX(h, 0.5f));
         }
     }
     /// <summary>
-    /// Despite the name, this eases the horizontal position toward the target over the given time
-    /// and then snaps exactly to the target. Clicking again while it runs starts a second coroutine
-    /// alongside the first.
+    /// Eases the horizontal position toward the target over the given time and then snaps exactly
+    /// to the target. Clicking again while it runs starts a second coroutine alongside the first.
     /// </summary>
-    private IEnumerator AnimateToScrollY(float scrollY, float time)
+    private IEnumerator AnimateToScrollX(float scrollX, float time)
     {
         float startTime = Time.time;
-        float startScrollY =
+        float startScrollX =
         m_ScrollRect.horizontalNormalizedPosition;
         float endTime = startTime + time;
 
@@ -51,12 +50,12 @@ public class IAPScrollerList : ScrollRect
 
             float relativeProgress = Mathf.InverseLerp(startTime, endTime, Time.time);
             m_ScrollRect.horizontalNormalizedPosition =
-            Mathf.Lerp(startScrollY, scrollY, relativeProgress);
+            Mathf.Lerp(startScrollX, scrollX, relativeProgress);
 
             yield return new WaitForEndOfFrame();
         }
 
-        m_ScrollRect.horizontalNormalizedPosition = scrollY;
+        m_ScrollRect.horizontalNormalizedPosition = scrollX;
     }
 
 }

@@ -33,9 +33,9 @@ public class ImageEvent : MonoBehaviour
             plane.SetActive(false);
             mainCanvas.SetActive(false);
             GameObject particle = Instantiate(particleCanvas);
-            Canvas tempCavans = particle.GetComponent<Canvas>();
-            tempCavans.renderMode = RenderMode.ScreenSpaceCamera;
-            tempCavans.worldCamera = mainCamera;
+            Canvas canvas = particle.GetComponent<Canvas>();
+            canvas.renderMode = RenderMode.ScreenSpaceCamera;
+            canvas.worldCamera = mainCamera;
             particle.transform.SetAsLastSibling();
         }
         else
@@ -243,7 +243,7 @@ public class LauchManager : MonoBehaviour
         // chapter missing from the JSON.
         AllChaptersSongs allChapter = LoadJsonFromFile();
         DataServiceSongs dService = DataServiceSongs.getInstance();
-        int container = 0;
+        int chapter = 0;
 
         List<SongListItem> ChapterData = allChapter.Chapter1.SongsList;
         foreach (SongListItem item in ChapterData)
@@ -257,13 +257,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 1; 
+        chapter = 1; 
         ChapterData = allChapter.Chapter2.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -276,13 +276,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 2;
+        chapter = 2;
         ChapterData = allChapter.Chapter3.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -295,13 +295,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 3;
+        chapter = 3;
         ChapterData = allChapter.Chapter4.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -314,13 +314,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 4;
+        chapter = 4;
         ChapterData = allChapter.Chapter5.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -333,13 +333,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 5;
+        chapter = 5;
         ChapterData = allChapter.Chapter6.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -352,13 +352,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 6;
+        chapter = 6;
         ChapterData = allChapter.Chapter7.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -371,13 +371,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 7;
+        chapter = 7;
         ChapterData = allChapter.Chapter8.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -390,13 +390,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 8;
+        chapter = 8;
         ChapterData = allChapter.Chapter9.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -409,13 +409,13 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);
             }
         }
-        container = 9;
+        chapter = 9;
         ChapterData = allChapter.Chapter10.SongsList;
         foreach (SongListItem item in ChapterData)
         {
@@ -428,7 +428,7 @@ public class LauchManager : MonoBehaviour
                 s.Score = 0;
                 s.Time = string.Empty;
                 s.Completeness = 0;
-                s.Chapter = container;
+                s.Chapter = chapter;
                 s.Unlock = item.Unlock;
                 s.ChineseName = item.ChineseName;
                 dService.InsertSong(s);

@@ -90,8 +90,8 @@ public class LoginController : MonoBehaviour , SNSLoginCallBack ,LoginResponseCa
 	{
 		if (playerInfo != null) {
 			mScreenManager.ShowProgressBar();
-			SongHelper goldHelper = SongHelper.getInstance ();
-			goldHelper.GetUnlockSongs (mScreenManager, playerInfo.uid, this);
+			SongHelper songHelper = SongHelper.getInstance ();
+			songHelper.GetUnlockSongs (mScreenManager, playerInfo.uid, this);
 		}
 	}
 

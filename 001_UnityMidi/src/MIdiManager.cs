@@ -66,16 +66,16 @@ public class MIdiManager : MonoBehaviour {
 			return;
 		}
 
-		int result = currentUser.level;
+		int level = currentUser.level;
 
 		// The unlock dialog appears only below level 30 when MIDI has not been unlocked another
 		// way.
-		if (result < MIDI_UNLOCK_LEVEL && currentUser.midiUnlock == false) {
-			GameObject temp = UnityEngine.Object.Instantiate(dialog);
+		if (level < MIDI_UNLOCK_LEVEL && currentUser.midiUnlock == false) {
+			GameObject unlockDialog = UnityEngine.Object.Instantiate(dialog);
 
-			temp.transform.SetParent(Midi.transform, false);
+			unlockDialog.transform.SetParent(Midi.transform, false);
 			
-			UnlockMidi unlockMidiManager = temp.GetComponent<UnlockMidi>();
+			UnlockMidi unlockMidiManager = unlockDialog.GetComponent<UnlockMidi>();
 
 			unlockMidiManager.mScreenManager = this.mScreenManager;
 

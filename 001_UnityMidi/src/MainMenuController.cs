@@ -92,9 +92,9 @@ public class MainMenuController : MonoBehaviour, GoldOperationCallBack {
 		}
 		
 		GameObject reference = Instantiate(particleCanvas);
-		Canvas particleCanvasTmp = reference.GetComponent<Canvas>();
-		particleCanvasTmp.renderMode = RenderMode.ScreenSpaceCamera;
-		particleCanvasTmp.worldCamera = mainCamera;
+		Canvas canvas = reference.GetComponent<Canvas>();
+		canvas.renderMode = RenderMode.ScreenSpaceCamera;
+		canvas.worldCamera = mainCamera;
 		reference.transform.SetAsLastSibling();
 		
 	}

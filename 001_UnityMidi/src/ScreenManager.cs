@@ -290,12 +290,12 @@ public class ScreenManager : MonoBehaviour {
 				CloseDialog (m_Open_Dialog);
 			} else {
                 // close song pick
-                CanvasGroup canvaGroup = SongPicker.GetComponent<CanvasGroup>();
-                if (SongPicker.gameObject.activeSelf && canvaGroup.alpha != 0)
+                CanvasGroup canvasGroup = SongPicker.GetComponent<CanvasGroup>();
+                if (SongPicker.gameObject.activeSelf && canvasGroup.alpha != 0)
                 {
-                    CanvasGroupManager canvas = GetComponent<CanvasGroupManager>();
-                    canvas.closeSongPicker();
-                    canvas.songListBackClick();
+                    CanvasGroupManager canvasGroupManager = GetComponent<CanvasGroupManager>();
+                    canvasGroupManager.closeSongPicker();
+                    canvasGroupManager.songListBackClick();
                 }
                 else if (m_Open != null && m_Open.gameObject.name == "Chapter")
                 {

@@ -96,11 +96,11 @@ public class SongListPicker : MonoBehaviour, SongOperationCallBack {
     public void removeSongListItemView() {
         while (pickerScroll.content.childCount > 0)
         {
-            GameObject a = pickerScroll.content.GetChild(0).gameObject;
+            GameObject child = pickerScroll.content.GetChild(0).gameObject;
             // The child is reparented before Destroy, so childCount falls right away; Destroy is
             // deferred, and the loop would not end otherwise.
-            a.transform.SetParent(printText.transform);
-            Destroy(a);
+            child.transform.SetParent(printText.transform);
+            Destroy(child);
         }
         mSongListItem.Clear();
     }

@@ -134,47 +134,47 @@ public class StartMenuController : MonoBehaviour
     /// </summary>
     private float transformFloat(int roundValue)
     {
-        float cccv = 0.603f;
+        float speed = 0.603f;
         switch (roundValue)
         {
             case 10:
-                cccv = 1.000f;
+                speed = 1.000f;
                 break;
             case 9:
-                cccv = 0.910f;
+                speed = 0.910f;
                 break;
             case 8:
-                cccv = 0.808f;
+                speed = 0.808f;
                 break;
             case 7:
-                cccv = 0.7060f;
+                speed = 0.7060f;
                 break;
             case 6:
-                cccv = 0.603f;
+                speed = 0.603f;
                 break;
             case 5:
-                cccv = 0.500f;
+                speed = 0.500f;
                 break;
             case 4:
-                cccv = 0.397f;
+                speed = 0.397f;
                 break;
             case 3:
-                cccv = 0.298f;
+                speed = 0.298f;
                 break;
             case 2:
-                cccv = 0.196f;
+                speed = 0.196f;
                 break;
             case 1:
-                cccv = 0.090f;
+                speed = 0.090f;
                 break;
             case 0:
-                cccv = 0.090f;
+                speed = 0.090f;
                 break;
             default:
-                cccv = 0.500f;
+                speed = 0.500f;
                 break;
         }
-        return cccv;
+        return speed;
     }
 
     //set level from easy ,normal , hard 

@@ -12,7 +12,7 @@ public class Thunder : MonoBehaviour
     private Light[] _lights;
     public Light thunderL;
 
-    private bool flag = true;
+    private bool strikeReady = true;
     // Start is called before the first frame update
     void Start()
     {
@@ -23,17 +23,17 @@ public class Thunder : MonoBehaviour
     void Update()
     {
         
-        // The flag stays false until the coroutine resets it, so a strike visible over several
+        // strikeReady stays false until the coroutine resets it, so a strike visible over several
         // frames spawns only one light.
-        if (s.particleCount == 1 && flag == true)
+        if (s.particleCount == 1 && strikeReady)
         {
             _particles = new ParticleSystem.Particle[s.main.maxParticles];
 
-            flag = false;
+            strikeReady = false;
             var thunderInstance=Light.Instantiate(thunderL);
             thunderInstance.transform.parent = this.transform;
-            int num = s.GetParticles(_particles);
-            for (int i = 0; i < num; i++)
+            int count = s.GetParticles(_particles);
+            for (int i = 0; i < count; i++)
             {
                 // Each pass overwrites the position, so the light ends at the last particle
                 // returned.
@@ -44,11 +44,11 @@ public class Thunder : MonoBehaviour
         }
 
     }
-    IEnumerator destoryLight(Light l)
+    IEnumerator destoryLight(Light light)
     {
         yield return new WaitForSeconds(0.5f);
-        Destroy(l.gameObject);
-        flag = true;
+        Destroy(light.gameObject);
+        strikeReady = true;
     }
 
 }

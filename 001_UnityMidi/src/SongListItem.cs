@@ -130,7 +130,7 @@ public class SongListItemView : MonoBehaviour, SongOperationCallBack
             break;
         case NetworkInterfaceManager.SONG_NOT_EXIST:
             mSongListPicker.mScreenManager.ShowToast(languageManger.GetTextValue("songNotExist"));
-            break;;
+            break;
         default:
             mSongListPicker.mScreenManager.ShowToast(languageManger.GetTextValue("serverError"));
             break;

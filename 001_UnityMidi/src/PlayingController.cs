@@ -15,9 +15,12 @@ public class PlayingController : MonoBehaviour, LoadSoundCallBack
 	public int mMissedCount;
 
 	private SoundPlayer mSoundPlayer;
+	// The speed chosen in the start menu, read once as the play scene starts.
+	private float mGameSpeed;
 
 	void Start()
 	{
+		mGameSpeed = StartMenuController.GetGameSpeed();
 		PluginFactory.GetPlugin<SoundEnginePlugin>().OpenSoundEngine();
 		mSoundPlayer = SoundFactory.GetSoundPlayer(null);
 		mSoundPlayer.loadSounds(this);
@@ -38,7 +41,7 @@ public class PlayingController : MonoBehaviour, LoadSoundCallBack
 	/// </summary>
 	public float GetCurrentMovingLength()
 	{
-		return mFallSpeed * StartMenuController.GetGameSpeed() * Time.deltaTime;
+		return mFallSpeed * mGameSpeed * Time.deltaTime;
 	}
 
 	public void OnNoteMissed()
